@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LinkedBool
+{
+	public int msiID;
+	public bool val;
+}

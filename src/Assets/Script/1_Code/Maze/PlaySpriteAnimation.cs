@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PlaySpriteAnimation : MonoBehaviour {	
+	public SpriteAnimation m_animation;
+	public void PlayAnimation()
+	{	
+		m_animation.Play();
+	}
+}

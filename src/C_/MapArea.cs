@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class MapArea : MonoBehaviour
+{
+	public SpriteUV m_areaIcon;
+	public string m_areaName;
+	public MapSprite m_linkedSprite;
+	
+	protected void OnEnable()
+	{
+		if (!m_linkedSprite || m_linkedSprite.Visible)
+		{
+			Layer.SetLayerRecursive(gameObject, 0);
+		}
+		else
+		{
+			Layer.SetLayerRecursive(gameObject, 2);
+		}
+	}
+	
+	protected void Update()
+	{
+		if (HybridInput.LastHovered == gameObject)
+		{
+			Book.MapAreaHovered(m_areaIcon, m_areaName);
+		}
+	}
+}

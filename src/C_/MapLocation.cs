@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MapLocation : MonoBehaviour
+{
+	public string m_nodeName;
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using System.Linq;
+
+public class NodeComplete : MonoBehaviour, IStateListener
+{
+	public StateBool[] m_bools = new StateBool[0];
+	public StateInt[] m_ints = new StateInt[0];
+	
+	public void OnStateChange()
+	{
+		CheckStatus(true);
+	}
+	
+	protected void Start()
+	{
+		foreach (StateBool boo in m_bools)
+		{
+			StateManager.Subscribe(boo.VarName, this);
+		}
+
+		foreach (StateInt nah in m_ints)
+		{
+			StateManager.Subscribe(nah.VarName, this);
+		}
+		
+		if (!GetComponent<Node>().m_titleInitOnly)
+		{
+			CheckStatus(false);
+		}
+	}
+	
+	protected void Reset()
+	{
+		m_bools = new StateBool[0];
+		m_ints = new StateInt[0];
+	}
+	
+	protected void OnDisable()
+	{
+		foreach (StateBool boo in m_bools)
+		{
+			StateManager.Unsubscribe(boo.VarName, this);
+		}
+
+		foreach (StateInt nah in m_ints)
+		{
+			StateManager.Unsubscribe(nah.VarName, this);
+		}
+	}
+	
+	protected void CheckStatus(bool animate)
+	{
+		if (m_bools.Length == 0 && m_ints.Length == 0)
+		{
+			NodeCompleteBadge.Hide();
+		}
+		else
+		{
+			if (m_bools.All(sb => sb.IsTrue) && m_ints.All(si => si.IsTrue))
+			{
+				if (animate)
+				{
+					NodeCompleteBadge.Animate();
+				}
+				else
+				{
+					NodeCompleteBadge.Show();
+				}
+			}
+			else
+			{
+				NodeCompleteBadge.Hide();
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SimpleSkipButton : MonoBehaviour
+{
+	public void OnInputUp()
+	{
+		SkipManager.TriggerSkip();
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class EndGameResetter : MonoBehaviour
+{
+	void Start()
+	{
+		Book.ResetAndHide();
+		HintStatus.ResetStatus();
+	}
+}

@@ -1,0 +1,6 @@
+public enum ParticleAppearance
+{
+    ON,
+    OFF,
+    NONLOCKOUT
+}

@@ -1,0 +1,4 @@
+public enum SetBoolMode {
+    SetTrue,
+    SetFalse
+  }

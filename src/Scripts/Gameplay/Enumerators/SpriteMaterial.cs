@@ -1,0 +1,7 @@
+public enum SpriteMaterial
+{
+    Solid,
+    Transparent,
+    Additive,
+    Multiplicative
+}

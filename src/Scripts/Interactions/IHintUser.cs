@@ -1,0 +1,6 @@
+public interface IHintUser
+{
+  HintMode GetHintMode();
+
+  HintUsageMode OnHintRequest();
+}

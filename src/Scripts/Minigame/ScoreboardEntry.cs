@@ -1,0 +1,5 @@
+public struct ScoreboardEntry
+{
+  public string name;
+  public int score;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ZemMenuButton : MonoBehaviour
+{
+	protected void OnInputDown ()
+	{
+		SystemGUI.StartInGameMenu();
+	}
+}

@@ -1,0 +1,5 @@
+public enum BookTab {
+    JOURNAL,
+    MAP,
+    QUEST
+}

@@ -1,0 +1,6 @@
+public enum ItemUsage
+{
+  WrongState,
+  WrongItem,
+  Accepted
+}

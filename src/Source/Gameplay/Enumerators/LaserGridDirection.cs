@@ -1,0 +1,7 @@
+public enum LaserGridDirection
+{
+  North = 0,
+  South = 1,
+  East = 2,
+  West = 3
+}

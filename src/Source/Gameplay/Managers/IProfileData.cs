@@ -1,0 +1,11 @@
+public interface IProfileData
+{
+  string FileName
+  {
+    get;
+  }
+
+  string[] SaveToStrings();
+
+  void LoadFromStrings(string[] strings);
+}

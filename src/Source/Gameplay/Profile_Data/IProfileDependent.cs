@@ -1,0 +1,4 @@
+public interface IProfileDependent
+{
+  void ProfileReset();
+}

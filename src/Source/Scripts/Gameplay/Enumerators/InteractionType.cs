@@ -1,0 +1,10 @@
+public enum InteractionType
+{
+    MoveUp,
+    MoveDown,
+    MoveLeft,
+    MoveRight,
+    Inspect,
+    PickUp,
+    ZemItem
+}

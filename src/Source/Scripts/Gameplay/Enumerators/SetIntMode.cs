@@ -1,0 +1,5 @@
+public enum SetIntMode
+{
+    Increment,
+    Set
+}

@@ -1,0 +1,7 @@
+public enum StateVarType
+{
+    Bool,
+    Int,
+    String,
+    Unknown
+}

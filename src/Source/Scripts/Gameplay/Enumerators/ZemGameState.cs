@@ -1,0 +1,7 @@
+public enum ZemGameState
+{
+    SelectGem,
+    SelectBucket,
+    MojoMode,
+    NoClick
+}

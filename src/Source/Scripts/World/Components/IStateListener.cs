@@ -1,0 +1,4 @@
+public interface IStateListener 
+{ 
+	void OnStateChange();
+}

@@ -1,0 +1,5 @@
+public enum OnGUITextImagePlacement
+{
+    ABOVE,
+    BELOW
+}

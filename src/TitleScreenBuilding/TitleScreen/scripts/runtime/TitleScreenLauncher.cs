@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TitleScreenLauncher : MonoBehaviour
+{
+	private void Start()
+	{		
+		// show title screen
+		SystemGUI.StartMainMenu();
+		GameGUIManager.Visible = false;
+	}
+}

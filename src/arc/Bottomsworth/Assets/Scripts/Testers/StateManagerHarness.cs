@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[AddComponentMenu("")]
+public class SMTester : MonoBehaviour 
+{
+	public TextAsset m_stateVars;
+
+	private void Start () {
+    StateManager.LoadStateVariables(m_stateVars);
+	}
+}

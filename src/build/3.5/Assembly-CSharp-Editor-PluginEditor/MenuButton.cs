@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MenuButton : MonoBehaviour
+{
+
+    public void OnButtonPressed()
+    {
+        SystemGUI.StartInGameMenu();
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PopupMessage : ScriptableObject
+{
+    public string key;
+    public Texture2D image;
+}
