@@ -35,7 +35,7 @@ public class LocalText : MonoBehaviour
     /// </summary>
     public static void RequestReload()
     {
-        if (m_instance.m_mode != LocalizationMode.Deactivated)
+        if (m_instance.m_mode != LocalizationMode.Off)
         {
             LoadText();
         }
@@ -85,7 +85,7 @@ public class LocalText : MonoBehaviour
 	/// <param name="key">Key.</param>
     public static string Get(string key)
     {
-        if (m_instance.m_mode == LocalizationMode.Deactivated)
+        if (m_instance.m_mode == LocalizationMode.Off)
         {
             return key;
         }
