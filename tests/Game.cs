@@ -35,7 +35,7 @@ public static class Game
 	}
 
 	/// <summary>Builds objects as a scene would hold them: fields are set before Awake.</summary>
-	public static void Build(Action build) { UnityHost.Build(build); }
+	public static void Build(System.Action build) { UnityHost.Build(build); }
 
 	public static bool Shows(string text) { return UnityHost.GuiText().Contains(text); }
 }

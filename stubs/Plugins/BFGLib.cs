@@ -1,7 +1,8 @@
 // Stand-in for Big Fish Games' BFGLib plug-in: its string table and its rating prompt. This
 // stand-in shows no prompt and reaches no store. GetString reads the library's strings from
 // BFGLib/strings.txt in the data folder (lines "key<TAB>value"); RatingOpportunity counts and logs
-// that the rating prompt would show, unless the player has already rated.
+// that the rating prompt would show, unless the player has already rated. AlreadyRated is kept, as
+// the library keeps it, in the player's save folder (BFGLib.ini under Application.persistentDataPath).
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
@@ -9,11 +10,39 @@ using System.IO;
 public static class BFGLib
 {
 	private const string m_stringsPath = "BFGLib/strings.txt";
+	private const string m_settingsFile = "BFGLib.ini";
+	private const string m_alreadyRatedKey = "alreadyRated";
 
 	private static Dictionary<string, string> s_strings;
 	private static string s_stringsFile; // the file s_strings was read from
 
-	public static bool AlreadyRated { get; set; }
+	// Whether the player has rated the game; kept in the save folder
+	public static bool AlreadyRated
+	{
+		get
+		{
+			string path = SettingsPath;
+			if( !File.Exists( path ) )
+			{
+				return false;
+			}
+			foreach( string line in File.ReadAllLines( path ) )
+			{
+				string[] tokens = line.Split( '=' );
+				bool rated;
+				if( tokens.Length == 2 && tokens[ 0 ] == m_alreadyRatedKey && bool.TryParse( tokens[ 1 ], out rated ) )
+				{
+					return rated;
+				}
+			}
+			return false;
+		}
+		set
+		{
+			Directory.CreateDirectory( Application.persistentDataPath );
+			File.WriteAllText( SettingsPath, m_alreadyRatedKey + "=" + value + "\n" );
+		}
+	}
 
 	// How many times the rating prompt would have shown
 	public static int RatingPromptsShown { get; private set; }
@@ -46,6 +75,11 @@ public static class BFGLib
 		}
 		RatingPromptsShown++;
 		Debug.Log( "BFGLib: rating opportunity, the rating prompt would show now" );
+	}
+
+	private static string SettingsPath
+	{
+		get { return Path.Combine( Application.persistentDataPath, m_settingsFile ); }
 	}
 
 	private static void ReadStrings( string path )

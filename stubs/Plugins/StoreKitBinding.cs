@@ -2,13 +2,12 @@
 // stand-in reaches no store and takes no payment. It answers as a store that sells the product to a
 // player who has never paid: the product list holds the products asked for, a purchase fails, a
 // restore finishes with nothing restored. The answers arrive later through StoreKitManager's events.
-// Only a test's own call to ApproveNextPurchaseForTest makes the next purchase succeed.
+// Only a test's own call to ApproveNextPurchaseForTest makes the next purchase succeed; the approval
+// is kept on the plug-in's object, so a purchase uses it up and a reset of the world clears it.
 using System.Collections.Generic;
 
 public class StoreKitBinding
 {
-	protected static bool s_approveNextPurchase;
-
 	// Requests the products; productIdentifiers is a comma separated list of ids
 	public static void requestProductData( string productIdentifiers )
 	{
@@ -37,8 +36,7 @@ public class StoreKitBinding
 	// Purchases the given quantity of the product: fails, unpaid, unless a test approved it
 	public static void purchaseProduct( string productIdentifier, int quantity )
 	{
-		bool approved = s_approveNextPurchase;
-		s_approveNextPurchase = false;
+		bool approved = StoreKitManager.TakeApproval();
 
 		if( string.IsNullOrEmpty( productIdentifier ) || quantity < 1 )
 		{
@@ -63,6 +61,6 @@ public class StoreKitBinding
 	// For tests only: the next purchaseProduct (and only that one) ends in purchaseSuccessful
 	public static void ApproveNextPurchaseForTest()
 	{
-		s_approveNextPurchase = true;
+		StoreKitManager.Approve();
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for Prime31's StoreKit plug-in (StoreKitManager): the object that receives the store's
 // answers and raises them as events. This stand-in reaches no store: StoreKitBinding queues its
 // answers here and they are raised in this object's next Update, on the main thread, never inside
-// the call that asked, as the plug-in's native callbacks arrive.
+// the call that asked, as the plug-in's native callbacks arrive. The object also holds a test's
+// approval of the next purchase, so the approval goes with the object when the world is reset.
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -32,6 +33,7 @@ public class StoreKitManager : MonoBehaviour
 
 	protected static StoreKitManager s_instance;
 	protected List<StoreAnswer> m_answers = new List<StoreAnswer>();
+	protected bool m_approveNextPurchase;
 
 	#region Answers (queued by StoreKitBinding)
 
@@ -92,16 +94,45 @@ public class StoreKitManager : MonoBehaviour
 
 	#endregion
 
-	// the plug-in's object is made on first use and kept across scenes
-	protected static void Queue( StoreAnswer answer )
+	#region The approval of the next purchase (StoreKitBinding.ApproveNextPurchaseForTest)
+
+	internal static void Approve()
+	{
+		Instance.m_approveNextPurchase = true;
+	}
+
+	// true once after an approval; a purchase uses it up
+	internal static bool TakeApproval()
 	{
 		if( s_instance == null )
 		{
-			GameObject go = new GameObject( "StoreKitManager" );
-			s_instance = go.AddComponent<StoreKitManager>();
-			DontDestroyOnLoad( go );
+			return false;
 		}
-		s_instance.m_answers.Add( answer );
+		bool approved = s_instance.m_approveNextPurchase;
+		s_instance.m_approveNextPurchase = false;
+		return approved;
+	}
+
+	#endregion
+
+	// the plug-in's object is made on first use and kept across scenes
+	protected static StoreKitManager Instance
+	{
+		get
+		{
+			if( s_instance == null )
+			{
+				GameObject go = new GameObject( "StoreKitManager" );
+				s_instance = go.AddComponent<StoreKitManager>();
+				DontDestroyOnLoad( go );
+			}
+			return s_instance;
+		}
+	}
+
+	protected static void Queue( StoreAnswer answer )
+	{
+		Instance.m_answers.Add( answer );
 	}
 
 	protected void Update()
@@ -123,6 +154,7 @@ public class StoreKitManager : MonoBehaviour
 	protected void OnDestroy()
 	{
 		m_answers.Clear();
+		m_approveNextPurchase = false;
 		if( s_instance == this )
 		{
 			s_instance = null;

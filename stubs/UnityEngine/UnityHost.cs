@@ -26,6 +26,7 @@ namespace UnityEngine
 		static int s_buildDepth;
 		static List<Component> s_built = new List<Component>();
 		static string s_levelToLoad;
+		static bool s_quitSent;
 
 		internal static int s_frame;
 		internal static float s_time;
@@ -65,6 +66,7 @@ namespace UnityEngine
 			PlayedAudio.Clear();
 			PlayedAnimations.Clear();
 			QuitRequested = false;
+			s_quitSent = false;
 			Application.s_dataPath = dataPath;
 			Application.s_persistentDataPath = saveFolder;
 			Application.s_loadedLevel = 0;
@@ -473,6 +475,13 @@ namespace UnityEngine
 			}
 
 			Input.EndFrame();
+
+			// Application.Quit: the player quits at the end of the frame, after OnApplicationQuit
+			if (QuitRequested && !s_quitSent)
+			{
+				s_quitSent = true;
+				foreach (GameObject go in LiveObjects()) Send(go, "OnApplicationQuit", null);
+			}
 
 			if (s_levelToLoad != null)
 			{

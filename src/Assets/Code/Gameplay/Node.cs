@@ -19,6 +19,9 @@ public class Node : MonoBehaviour
 		if (!m_titleInitOnly)
 		{
 			StateManager.Set("profile_currentLocation", Application.loadedLevelName);
+
+			// the HUD that the title hid shows again in a location
+			GameGUIManager.Reset();
 		}
 	}
 }
