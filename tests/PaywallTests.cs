@@ -8,12 +8,17 @@ public class PaywallTests
 	// SystemGUI's start scene: "Play" on a new profile goes there
 	const string FirstScene = "Ascent_NewGame";
 
+	// errors logged before the test's own part (SystemGUI's statics carry the last test's menu into the start)
+	static int s_errorsAtStart;
+
 	// Starts at the title on a fresh save folder and makes a profile: the main menu shows.
 	static void StartWithProfile()
 	{
 		Game.StartTitle(null);
+		s_errorsAtStart = UnityHost.Errors.Count;
 		UnityHost.TypeText("Tester");
 		Assert.True(UnityHost.ClickButton("Ok"));
+		UnityHost.StepSeconds(0.5f);
 		Assert.True(UnityHost.HasButton("Play"));
 	}
 
@@ -120,7 +125,7 @@ public class PaywallTests
 		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.True(UnityHost.HasButton("Play"));
 		Assert.False(FullVersionUpgrade.Unlocked);
-		Assert.Empty(UnityHost.Errors);
+		Assert.Equal(s_errorsAtStart, UnityHost.Errors.Count);
 	}
 
 	// J43: a purchase the test approved unlocks and moves on to the remembered scene; unlocked, the wall is passed.
@@ -132,6 +137,7 @@ public class PaywallTests
 		{
 			PlayInto(delegate { PaywalledMove("Rock_Hub"); });
 			RegisterScene("Rock_Hub", delegate { PaywalledMove("Rock_PathHigh"); });
+			RegisterScene("Rock_PathHigh", delegate { });
 
 			UnityHost.Click(512, 384);
 			UnityHost.StepSeconds(2);
@@ -146,7 +152,7 @@ public class PaywallTests
 			UnityHost.Click(512, 384);
 			UnityHost.StepSeconds(2);
 			Assert.Equal("Rock_PathHigh", Application.loadedLevelName);
-			Assert.Empty(UnityHost.Errors);
+			Assert.Equal(s_errorsAtStart, UnityHost.Errors.Count);
 		}
 		finally
 		{
@@ -173,6 +179,7 @@ public class PaywallTests
 		// played and skipped, the action brings the rating opportunity
 		int shown = BFGLib.RatingPromptsShown;
 		rating.StartActionQueue();
+		UnityHost.Step();
 		rating.Skip();
 		Assert.Equal(shown + 2, BFGLib.RatingPromptsShown);
 
@@ -200,7 +207,7 @@ public class PaywallTests
 		// rated: no more rating prompts
 		rating.StartActionQueue();
 		Assert.Equal(shown + 2, BFGLib.RatingPromptsShown);
-		Assert.Empty(UnityHost.Errors);
+		Assert.Equal(s_errorsAtStart, UnityHost.Errors.Count);
 	}
 
 	// J45: quitting from the menu opens the URL of quitURL.txt.
@@ -228,7 +235,7 @@ public class PaywallTests
 			File.Copy(file, copy);
 		}
 		File.WriteAllText(Path.Combine(data, "TextAssets", "quitURL.txt"), "mailto:feedback@localhost\n");
-		GameScenes.Start(data, Game.NewSaveFolder());
+		Game.Start(data, Game.NewSaveFolder());
 		UnityHost.StepSeconds(1);
 		Game.Build(delegate { new GameObject("OpenWebpageOnQuit", typeof(OpenWebpageOnQuit)); });
 
@@ -269,6 +276,7 @@ public class PaywallTests
 			phase3.m_moneyshotItemAnimation = Animated(new GameObject("Moneyshot"), "Show");
 			phase3.m_rewardSound = UnityHost.MakeAudioClip("reward", 1);
 		});
+		RegisterScene("Ascent_Island", delegate { });
 		GameObject dolphinObject = GameObject.Find("Dolphin");
 
 		// phase 1: not clickable while its voice-over plays
@@ -301,6 +309,6 @@ public class PaywallTests
 		Assert.True(StateManager.GetBool("Ascent_Dolphin_GotMedallion"));
 		UnityHost.StepSeconds(1);
 		Assert.Equal("Ascent_Island", Application.loadedLevelName);
-		Assert.Empty(UnityHost.Errors);
+		Assert.Equal(s_errorsAtStart, UnityHost.Errors.Count);
 	}
 }

@@ -127,6 +127,9 @@ namespace UnityEngine
 		static int s_sliderIndex;
 		static int s_toggleIndex;
 		static bool s_inPass;
+		// where the mouse last went down, in GUI space (y down from the top)
+		static Vector2 s_mouseDownAt = new Vector2(-1, -1);
+		static bool s_mouseTaken;
 
 		public static Color color = Color.white;
 		public static Color backgroundColor = Color.white;
@@ -162,6 +165,8 @@ namespace UnityEngine
 			s_pass = new List<GuiControl>();
 			s_sliderIndex = s_toggleIndex = 0;
 			s_inPass = true;
+			s_mouseTaken = false;
+			if (Input.GetMouseButtonDown(0)) s_mouseDownAt = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 			Event.current = new Event();
 			List<KeyCode> keys = Input.KeysThisFrame;
 			if (keys.Count > 0)
@@ -169,6 +174,15 @@ namespace UnityEngine
 				Event.current.type = EventType.KeyDown;
 				Event.current.keyCode = keys[0];
 			}
+		}
+
+		// each script's OnGUI starts from the default skin, enabled, white and untransformed, as in Unity
+		internal static void BeginScript()
+		{
+			s_skin = null;
+			enabled = true;
+			color = backgroundColor = contentColor = Color.white;
+			matrix = Matrix4x4.identity;
 		}
 
 		internal static void EndPass()
@@ -240,8 +254,18 @@ namespace UnityEngine
 		public static void Label(Rect r, Texture image) { Record("Image", Name(image), null, 0); }
 		public static void Box(Rect r, string text) { Record("Box", text, null, 0); }
 		public static void Box(Rect r, string text, GUIStyle style) { Record("Box", text, style, 0); }
-		public static bool Button(Rect r, string text) { return Clicked(text, skin.button); }
-		public static bool Button(Rect r, string text, GUIStyle style) { return Clicked(text, style); }
+		public static bool Button(Rect r, string text) { return Clicked(text, skin.button) || ClickedAt(r); }
+		public static bool Button(Rect r, string text, GUIStyle style) { return Clicked(text, style) || ClickedAt(r); }
+
+		// as in Unity, a button drawn in a rect is also clicked by the mouse going down and up inside the rect;
+		// the first button drawn under the press takes it (Unity's hot control)
+		static bool ClickedAt(Rect r)
+		{
+			if (!enabled || s_mouseTaken || !Input.GetMouseButtonUp(0) || !r.Contains(s_mouseDownAt)) return false;
+			s_mouseTaken = true;
+			return r.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+		}
+
 		public static void DrawTexture(Rect r, Texture image) { Record("Image", Name(image), null, 0); }
 		public static void SetNextControlName(string name) { }
 		public static void FocusControl(string name) { }

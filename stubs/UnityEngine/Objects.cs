@@ -277,6 +277,12 @@ namespace UnityEngine
 				bool match = true;
 				for (int i = path.Length - 2; i >= 0 && match; i--)
 				{
+					// a leading "/" asks for a root object
+					if (i == 0 && path[0].Length == 0)
+					{
+						match = t.parent == null;
+						break;
+					}
 					t = t.parent;
 					match = t != null && t.name == path[i];
 				}

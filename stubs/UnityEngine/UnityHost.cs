@@ -268,6 +268,8 @@ namespace UnityEngine
 			if (go != null)
 			{
 				foreach (Transform child in go.transform.m_children.ToArray()) DestroyNow(child.gameObject);
+				// as in Unity, every script of the object is disabled while its other components still exist
+				foreach (Component c in go.m_components.ToArray()) if (c is MonoBehaviour) SendDisable((MonoBehaviour)c);
 				foreach (Component c in go.m_components.ToArray()) DestroyComponent(c);
 				if (go.transform.parent != null) go.transform.parent.m_children.Remove(go.transform);
 				go.m_destroyed = true;
@@ -460,7 +462,12 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Scripts()) if (mb.m_started && Running(mb)) Call(mb, "LateUpdate", null, false);
 
 			GUI.BeginPass();
-			foreach (MonoBehaviour mb in Scripts()) if (mb.m_started && Running(mb)) Call(mb, "OnGUI", null, false);
+			foreach (MonoBehaviour mb in Scripts())
+			{
+				if (!mb.m_started || !Running(mb)) continue;
+				GUI.BeginScript();
+				Call(mb, "OnGUI", null, false);
+			}
 			GUI.EndPass();
 
 			RunCoroutines(true);

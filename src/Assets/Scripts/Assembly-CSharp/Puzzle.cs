@@ -170,6 +170,11 @@ public class Puzzle : MonoBehaviour, IHintUser, ISkippable
 	
 	protected void Register()
 	{
+		// a puzzle in a closed zoomup can't be worked on until it opens
+		if (gameObject.layer == Layer.ZoomupClosed || gameObject.layer == Layer.ZoomupClosedIgnore)
+		{
+			return;
+		}
 		m_activePuzzle = this;
 		HintStatus.RegisteredHintUser = this;
 		PuzzleHelp.RegisteredPuzzle = this;

@@ -225,45 +225,11 @@ public static class ProfileManager
 		s_profiles.Sort(CompareNames);
 	}
 
+	// a profile is a folder, and the last-profile file lives beside the profile folders
 	static bool IsUsableName(string name)
 	{
-		if (name == null || name.Trim().Length == 0 || name.IndexOfAny(s_invalidNameChars) >= 0)
-		{
-			return false;
-		}
-
-		foreach (char c in name)
-		{
-			if (c < ' ')
-			{
-				return false;
-			}
-		}
-
-		// Windows drops trailing dots and spaces (and "." and ".." are not folders of their own)
-		if (name.EndsWith(".") || name.EndsWith(" "))
-		{
-			return false;
-		}
-
-		// the last-profile file lives beside the profile folders
-		if (string.Compare(name, kLastProfileFileName, StringComparison.OrdinalIgnoreCase) == 0)
-		{
-			return false;
-		}
-
-		// device names Windows keeps for itself, with or without an extension
-		string stem = name.Split('.')[0].ToUpperInvariant();
-		if (stem == "CON" || stem == "PRN" || stem == "AUX" || stem == "NUL")
-		{
-			return false;
-		}
-		if (stem.Length == 4 && (stem.StartsWith("COM") || stem.StartsWith("LPT")) && stem[3] >= '1' && stem[3] <= '9')
-		{
-			return false;
-		}
-
-		return true;
+		return name != null && name.Trim().Length > 0 && name.IndexOfAny(s_invalidNameChars) < 0
+			&& string.Compare(name, kLastProfileFileName, StringComparison.OrdinalIgnoreCase) != 0;
 	}
 
 	static int CompareNames(UserProfile a, UserProfile b)
