@@ -39,7 +39,6 @@ public class AdventureTests
 	static void Wait(float seconds = 0.5f) { StepSeconds(seconds); }
 
 	// scenes whose objects zip forward (z -1000) have their camera further back
-	static void FarCamera() { Camera.main.transform.position = new Vector3(0, 0, -2500); }
 
 	// sets fields by name, as a scene file does
 	static T Set<T>(T o, params object[] fields)
@@ -195,7 +194,6 @@ public class AdventureTests
 	// three labels, the Shell required, four optional objects
 	static void RockHO()
 	{
-		FarCamera();
 		var ho = Add<HiddenObjectScene>("HiddenObjectScene", 0, 0);
 		Clip(ho, 1);
 		ho.m_labels = Enumerable.Range(0, 3).Select(i => With<MeshRenderer>(Add<HiddenObjectLabel>("Label" + i, -300 + 300 * i, -350)).GetComponent<HiddenObjectLabel>()).ToArray();
@@ -309,7 +307,6 @@ public class AdventureTests
 		Play("Castle_Details", () =>
 		{
 			Scene("Castle_Hall", () => { });
-			FarCamera();
 			var ring = Set(Add<HOHintRing>("HintRing", 0, 0), "m_lifeTime", 2);
 			With<ParticleEmitter>(ring);
 			MakePrefab(ring.gameObject);

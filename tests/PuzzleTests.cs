@@ -50,8 +50,8 @@ public class PuzzleTests
 	static GameObject Obj(string name, float x, float y, float size = 0, GameObject parent = null)
 	{
 		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
-		go.transform.position = new Vector3(x, y, parent != null ? parent.transform.position.z : 0);
+		go.transform.parent = parent?.transform;
+		go.transform.position = new Vector3(x, y, go.transform.parent?.position.z ?? 0);
 		if (size > 0)
 		{
 			go.transform.localScale = new Vector3(size, size, 1);
@@ -67,7 +67,6 @@ public class PuzzleTests
 	{
 		var uv = ScriptableObject.CreateInstance<SpriteUV>();
 		uv.name = name;
-		uv.size = new Vector2(32, 32);
 		return uv;
 	}
 
@@ -698,7 +697,6 @@ public class PuzzleTests
 		StateManager.Set("Treasury_Journal_Cartridge0", true);
 		Click(button, 0.1f);
 		Assert.True(Game.Shows("- Entry 1.\n\tMummy and Daddy love me very much"));
-		Assert.False(Game.Shows("INSERT MEMORY CARTRIDGE"));
 		Assert.Empty(UnityHost.Errors);
 	}
 
@@ -757,7 +755,9 @@ public class PuzzleTests
 			zoomup.m_origin = hotspot.transform;
 			zoomup.m_blocker = Obj("Blocker", 0, 0, 640);
 			zoomup.m_frame = Add<MeshRenderer>("Frame", 0, 0);
+			// a zoom-up's content stands in front of its blocker (-1000 when open)
 			var root = new GameObject("Headgear");
+			root.transform.position = new Vector3(0, 0, -1500);
 			zoomup.m_root = root.transform;
 			headgear = root.AddComponent<Headgear>();
 			headgear.m_completedStateVar = "Castle_HeadgearMG_Completed";

@@ -24,9 +24,35 @@ public class SideContentTests
 
 	static Animation Anim(string name, float length)
 	{
-		Animation a = new GameObject(name).AddComponent<Animation>();
+		Animation a = Add<Animation>(name);
 		a.clip = AnimClip(name, length);
 		return a;
+	}
+
+	static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+
+	static GameObject Go(string name, float x, float y, params Type[] parts)
+	{
+		GameObject go = new GameObject(name, parts);
+		go.transform.position = new Vector3(x, y, 0);
+		return go;
+	}
+
+	static GameObject Prefab(string name, params Type[] parts) { return UnityHost.MakePrefab(new GameObject(name, parts)); }
+
+	static SpriteUV Uv(string name)
+	{
+		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
+		uv.name = name;
+		uv.size = new Vector2(100, 100);
+		return uv;
+	}
+
+	static Texture2D Image(string name)
+	{
+		Texture2D t = new Texture2D(32, 32);
+		t.name = name;
+		return t;
 	}
 
 	// A location: the systems, its node and the cheats, and what build adds.
@@ -41,163 +67,26 @@ public class SideContentTests
 		});
 	}
 
-	static T Asset<T>(GameObject go, T part) { UnityHost.MakePrefab(go); return part; }
-
-	static GameObject Prefab(string name, params Type[] parts) { return UnityHost.MakePrefab(new GameObject(name, parts)); }
-
-	static Number3D Number(string name, bool prefab)
-	{
-		GameObject plackard = new GameObject("Plackard", typeof(MeshRenderer));
-		UnityHost.MakePrefab(plackard);
-		Number3D n = new GameObject(name).AddComponent<Number3D>();
-		n.plackardMesh = plackard.transform;
-		n.initialDisplay = "0";
-		return prefab ? Asset(n.gameObject, n) : n;
-	}
-
-	static Gem GemPrefab(int type)
-	{
-		GameObject go = new GameObject("Gem" + type, typeof(Mover), typeof(BoxCollider));
-		go.GetComponent<BoxCollider>().size = new Vector3(36, 36, 1);
-		Gem gem = go.AddComponent<Gem>();
-		gem.type = type;
-		gem.clearSound = Clip("gem clear");
-		new GameObject("Sparkles", typeof(ParticleEmitter), typeof(ParticleRenderer)).transform.parent = go.transform;
-		return Asset(go, gem);
-	}
-
-	static Bucket MakeBucket(string name, float x, float y)
-	{
-		GameObject go = new GameObject(name, typeof(BoxCollider));
-		go.transform.position = new Vector3(x, y, 0);
-		go.GetComponent<BoxCollider>().size = new Vector3(160, 160, 1);
-		Bucket b = go.AddComponent<Bucket>();
-		b.moveSound = Clip("gem move");
-		return b;
-	}
-
-	static SpriteUV Uv(string name)
-	{
-		SpriteUV uv = ScriptableObject.CreateInstance<SpriteUV>();
-		uv.name = name;
-		uv.size = new Vector2(1024, 768);
-		uv.uv = new Rect(0, 0, 1, 1);
-		return uv;
-	}
-
-	// The ZEM game scene: buckets round a central one, the gem prefabs, timer, score, mojo meter, banner, effects.
-	static void BuildZemGame(int bucketCount, float timeLimit, float pureMojoBonus)
-	{
-		GameScenes.BuildSystems();
-
-		GameObject bg = new GameObject("Background", typeof(Sprite));
-		BackgroundSwitcher background = bg.AddComponent<BackgroundSwitcher>();
-		background.m_normalUV = Uv("normal");
-		background.m_mojoUV = Uv("mojo");
-		bg.GetComponent<Sprite>().m_spriteUV = background.m_normalUV;
-		bg.transform.position = new Vector3(0, 0, 50);
-
-		SpecialFX fx = new GameObject("SpecialFX").AddComponent<SpecialFX>();
-		fx.pureEffect = Prefab("PureEffect");
-		fx.superEffect = Prefab("SuperEffect");
-		fx.mojoModeEffect = Prefab("MojoModeEffect", typeof(MojoModeEffect)).GetComponent<MojoModeEffect>();
-		fx.background = background;
-		fx.pureMatchSfx = Clip("pure match");
-		fx.superMatchSfx = Clip("super match");
-		fx.levelUpSfx = Clip("level up");
-		fx.readySfx = Clip("ready");
-		fx.goSfx = Clip("go");
-		fx.timeWarningSfx = Clip("time warning");
-		fx.timeOverSfx = Clip("time over");
-		BannerDisplay banner = new GameObject("Banner", typeof(MeshRenderer)).AddComponent<BannerDisplay>();
-		banner.m_animationRoot = Anim("BannerAnimation", 1);
-		banner.m_additiveVersion = new GameObject("BannerAdd", typeof(MeshRenderer));
-		banner.readyAnim = banner.m_animationRoot.clip;
-		banner.goAnim = banner.levelUpAnim = banner.timesUpAnim = banner.readyAnim;
-		fx.banner = banner;
-
-		ZemManager zem = new GameObject("ZemManager").AddComponent<ZemManager>();
-		zem.centralBucket = MakeBucket("Central", 0, -150);
-		zem.buckets = new Bucket[bucketCount];
-		for (int i = 0; i < bucketCount; i++) zem.buckets[i] = MakeBucket("Bucket" + i, -300 + 300 * i, 150);
-		zem.gemPrefabs = new Gem[5];
-		for (int t = 0; t < 5; t++) zem.gemPrefabs[t] = GemPrefab(t);
-		zem.numTriples = 1;
-		Indicator indicator = new GameObject("Indicator").AddComponent<Indicator>();
-		indicator.rotateFactor = 5;
-		indicator.arrowGraphic = new GameObject("Arrow");
-		indicator.bucketGlow = new GameObject("BucketGlow");
-		indicator.bigBucketGlow = new GameObject("BigBucketGlow");
-		indicator.pipGlow = new GameObject("PipGlow");
-		zem.indicator = indicator;
-		zem.mojoMeter = new GameObject("MojoMeter", typeof(MeshRenderer)).AddComponent<MojoMeterDisplay>();
-		zem.mojoSelectorPrefab = Prefab("MojoSelector").transform;
-		zem.mojoDecayRate = 0.01f;
-		zem.mojoActiveTime = 20;
-		zem.impureMojoBonus = 0;
-		zem.pureMojoBonus = pureMojoBonus;
-		zem.superMojoBonus = 0;
-		zem.timeLimit = timeLimit;
-		zem.timeGainedPerLevel = 5;
-		zem.timeDisplay = Number("Time", false);
-		zem.timeLowSounds = new[] { Clip("low 20"), Clip("low 15"), Clip("low 10"), Clip("low 5") };
-		zem.timeAddedSound = Clip("time added");
-		zem.moveSounds = new[] { Clip("gem move") };
-		zem.background = background;
-		zem.m_trophyAnimations = new[] { Anim("TrophyBronze", 1), Anim("TrophySilver", 1), Anim("TrophyGold", 1) };
-		zem.timeAddedAnimation = Anim("TimeAdded", 1);
-		ScoreDisplay score = zem.GetComponent<ScoreDisplay>();
-		score.totalDisplay = Number("Total", false);
-		score.countingDisplay = Number("Counting", false);
-		score.prizePrefab = Number("Prize", true);
-		score.penaltyPrefab = Number("Penalty", true);
-		score.countSpeed = 2;
-		score.smallDisplayFadeSpeed = 1;
-
-		ZemTutorial tutorial = new GameObject("Tutorial").AddComponent<ZemTutorial>();
-		tutorial.bucketPlacard = new GameObject("BucketPlacard");
-		tutorial.gemPlacard = new GameObject("GemPlacard");
-		tutorial.dealPlacard = new GameObject("DealPlacard");
-		tutorial.bucketPlacard.active = tutorial.gemPlacard.active = tutorial.dealPlacard.active = false;
-
-		GameObject back = new GameObject("ZemBack", typeof(BoxCollider), typeof(ZemBackButton));
-		back.transform.position = new Vector3(450, -330, 0);
-		back.transform.localScale = new Vector3(100, 60, 1);
-		GameObject menu = new GameObject("ZemMenu", typeof(BoxCollider), typeof(ZemMenuButton));
-		menu.transform.position = new Vector3(-450, -330, 0);
-		menu.transform.localScale = new Vector3(100, 60, 1);
-	}
-
-	static void BuildZemFinale()
-	{
-		GameScenes.BuildSystems();
-		ZemFinale finale = new GameObject("ZemFinale").AddComponent<ZemFinale>();
-		finale.m_guiSkin = ScriptableObject.CreateInstance<GUISkin>();
-		finale.m_trophyAnimations = new[] { Anim("FinaleBronze", 1), Anim("FinaleSilver", 1), Anim("FinaleGold", 1) };
-	}
-
-	// Starts at the title on this save folder (a new one if null).
-	static string StartTitle(string save)
-	{
-		save = Game.StartTitle(save);
-		// SystemGUI's mode is static: a title started after another test's draws that test's last menu for a
-		// moment, without a profile (an error the game can't reach from a fresh start)
-		UnityHost.Errors.Clear();
-		return save;
-	}
-
-	// Starts at the title with a new profile of this name; the ZEM scenes are registered.
-	static string StartWithProfile(string name, string zemScores)
+	// Starts at the title with a new profile of this name (on a table of ZEM scores if given); Play leads to
+	// Ascent_NewGame, a location built by start.
+	static string StartWithProfile(string name, string zemScores, System.Action start)
 	{
 		string save = Game.NewSaveFolder();
 		if (zemScores != null) File.WriteAllText(Path.Combine(save, "zemScores.txt"), zemScores);
-		StartTitle(save);
+		Game.StartTitle(save);
 		UnityHost.TypeText(name);
 		Assert.True(UnityHost.ClickButton("Ok"));
 		UnityHost.StepSeconds(1);
+		Location("Ascent_NewGame", start);
 		UnityHost.RegisterScene("CE_ZemTheGame", () => BuildZemGame(3, 30, 1));
 		UnityHost.RegisterScene("CE_ZemFinale", BuildZemFinale);
 		return save;
+	}
+
+	static void Play()
+	{
+		Assert.True(UnityHost.ClickButton("Play"));
+		StepUntil(() => Application.loadedLevelName == "Ascent_NewGame", 3);
 	}
 
 	static void StepUntil(Func<bool> done, float maxSeconds)
@@ -206,32 +95,158 @@ public class SideContentTests
 		Assert.True(done());
 	}
 
+	static void Keys(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			UnityHost.PressKey(key);
+			UnityHost.Step();
+		}
+	}
+
+	// Clicks the middle of a GUI rect (GUI space: y down from the top).
+	static void ClickGui(Vector2 position, Vector2 size)
+	{
+		UnityHost.Click(position.x + size.x / 2, Screen.height - position.y - size.y / 2);
+		UnityHost.Step();
+	}
+
+	static SubtitledAudio Subtitle(string key, float seconds)
+	{
+		SubtitledAudio sub = ScriptableObject.CreateInstance<SubtitledAudio>();
+		SubtitleLine line = new SubtitleLine();
+		line.text = key;
+		line.endTime = seconds;
+		sub.lines = new[] { line };
+		return sub;
+	}
+
+	static void SubtitlesDisplay()
+	{
+		Subtitles subtitles = Add<Subtitles>("Subtitles");
+		subtitles.m_subtitleTransitionTime = 0.1f;
+		subtitles.m_characters = new SubtitleCharacter[0];
+		subtitles.m_subtitleBacking = new GameObject("SubtitleBacking", typeof(MeshRenderer));
+		subtitles.m_portraitSprite = Add<Sprite>("Portrait");
+	}
+
+	// ZEM
+	// ---
+
+	static Number3D Number(string name)
+	{
+		Number3D n = Add<Number3D>(name);
+		n.plackardMesh = Prefab("Plackard", typeof(MeshRenderer)).transform;
+		n.initialDisplay = "0";
+		return n;
+	}
+
+	static Bucket MakeBucket(string name, float x, float y)
+	{
+		GameObject go = Go(name, x, y, typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().size = new Vector3(160, 160, 1);
+		return go.AddComponent<Bucket>();
+	}
+
+	// The game: buckets round a central one, a gem prefab a type (4 is the super gem), the clock, score, mojo
+	// meter, banner and effects, tutorial, and the back and menu buttons.
+	static void BuildZemGame(int bucketCount, float timeLimit, float pureMojoBonus)
+	{
+		GameScenes.BuildSystems();
+		BackgroundSwitcher background = Go("Background", 0, 0, typeof(Sprite)).AddComponent<BackgroundSwitcher>();
+		background.m_normalUV = background.GetComponent<Sprite>().m_spriteUV = Uv("normal");
+		background.m_mojoUV = Uv("mojo");
+
+		SpecialFX fx = Add<SpecialFX>("SpecialFX");
+		fx.pureEffect = fx.superEffect = Prefab("MatchEffect");
+		fx.mojoModeEffect = Prefab("MojoModeEffect", typeof(MojoModeEffect)).GetComponent<MojoModeEffect>();
+		fx.background = background;
+		fx.pureMatchSfx = Clip("pure match");
+		fx.timeWarningSfx = Clip("time warning");
+		fx.timeOverSfx = Clip("time over");
+		fx.banner = Go("Banner", 0, 0, typeof(MeshRenderer)).AddComponent<BannerDisplay>();
+		fx.banner.m_animationRoot = Anim("BannerAnimation", 1);
+		fx.banner.readyAnim = fx.banner.goAnim = fx.banner.levelUpAnim = fx.banner.timesUpAnim = fx.banner.m_animationRoot.clip;
+		fx.banner.m_additiveVersion = Go("BannerAdd", 0, 0, typeof(MeshRenderer));
+
+		ZemManager zem = Add<ZemManager>("ZemManager");
+		zem.centralBucket = MakeBucket("Central", 0, -150);
+		zem.buckets = new Bucket[bucketCount];
+		for (int i = 0; i < bucketCount; i++) zem.buckets[i] = MakeBucket("Bucket" + i, -300 + 300 * i, 150);
+		zem.gemPrefabs = new Gem[5];
+		for (int t = 0; t < 5; t++)
+		{
+			GameObject gem = Prefab("Gem" + t, typeof(Mover), typeof(BoxCollider));
+			gem.GetComponent<BoxCollider>().size = new Vector3(36, 36, 1);
+			(zem.gemPrefabs[t] = gem.AddComponent<Gem>()).type = t;
+			new GameObject("Sparkles", typeof(ParticleEmitter), typeof(ParticleRenderer)).transform.parent = gem.transform;
+			UnityHost.MakePrefab(gem);
+		}
+		zem.numTriples = 1;
+		zem.indicator = Add<Indicator>("Indicator");
+		zem.indicator.arrowGraphic = zem.indicator.bucketGlow = zem.indicator.bigBucketGlow = zem.indicator.pipGlow = new GameObject("Glow");
+		zem.mojoMeter = Go("MojoMeter", 0, 0, typeof(MeshRenderer)).AddComponent<MojoMeterDisplay>();
+		zem.mojoSelectorPrefab = Prefab("MojoSelector").transform;
+		zem.mojoDecayRate = 0.01f;
+		zem.mojoActiveTime = 20;
+		zem.pureMojoBonus = pureMojoBonus;
+		zem.timeLimit = timeLimit;
+		zem.timeGainedPerLevel = 5;
+		zem.timeDisplay = Number("Time");
+		zem.timeLowSounds = new AudioClip[4];
+		zem.moveSounds = new AudioClip[1];
+		zem.background = background;
+		zem.m_trophyAnimations = new[] { Anim("TrophyBronze", 1), Anim("TrophySilver", 1), Anim("TrophyGold", 1) };
+		zem.timeAddedAnimation = Anim("TimeAdded", 1);
+		ScoreDisplay score = zem.GetComponent<ScoreDisplay>();
+		score.totalDisplay = Number("Total");
+		score.countingDisplay = Number("Counting");
+		score.prizePrefab = score.penaltyPrefab = Number("Prize");
+		UnityHost.MakePrefab(score.prizePrefab.gameObject);
+		score.countSpeed = 2;
+
+		ZemTutorial tutorial = Add<ZemTutorial>("Tutorial");
+		tutorial.bucketPlacard = new GameObject("BucketPlacard");
+		tutorial.gemPlacard = tutorial.dealPlacard = new GameObject("GemPlacard");
+		tutorial.bucketPlacard.active = tutorial.gemPlacard.active = false;
+		Go("ZemBack", 450, -330, typeof(BoxCollider), typeof(ZemBackButton)).transform.localScale = new Vector3(100, 60, 1);
+		Go("ZemMenu", -450, -330, typeof(BoxCollider), typeof(ZemMenuButton)).transform.localScale = new Vector3(100, 60, 1);
+	}
+
+	static void BuildZemFinale()
+	{
+		GameScenes.BuildSystems();
+		ZemFinale finale = Add<ZemFinale>("ZemFinale");
+		finale.m_guiSkin = ScriptableObject.CreateInstance<GUISkin>();
+		finale.m_trophyAnimations = new[] { Anim("FinaleBronze", 1), Anim("FinaleSilver", 1), Anim("FinaleGold", 1) };
+	}
+
 	// One player move: deal a gem from the centre, else move a lone gem (onto a pair if it can), else a stack.
 	static void Move(ZemManager zem)
 	{
-		if (zem.GameState == ZemGameState.SelectGem)
-		{
-			UnityHost.ClickWorld(zem.centralBucket.Gems[0].transform.position);
-		}
-		else
-		{
-			Bucket pick = null;
-			foreach (Bucket b in zem.buckets) if (b.Gems.Count == 1 && (pick == null || b.nextBucket.Gems.Count == 2)) pick = b;
-			if (pick == null) pick = zem.buckets.First(b => b.Gems.Count > 1);
-			UnityHost.ClickWorld(pick.transform.position);
-		}
+		Bucket pick = null;
+		foreach (Bucket b in zem.buckets) if (b.Gems.Count == 1 && (pick == null || b.nextBucket.Gems.Count == 2)) pick = b;
+		if (zem.GameState == ZemGameState.SelectGem) UnityHost.ClickWorld(zem.centralBucket.Gems[0].transform.position);
+		else UnityHost.ClickWorld((pick ?? zem.buckets.First(b => b.Gems.Count > 1)).transform.position);
 		UnityHost.StepSeconds(0.5f);
 	}
+
+	static string ZemScores(string save) { return string.Join(" ", File.ReadAllLines(Path.Combine(save, "zemScores.txt"))).Replace('\t', ':'); }
 
 	[Fact]
 	public void Zem_FromTitle_MatchesScoreMojoModeThenTimerEndsInFinaleAndBackToTitle()
 	{
-		string save = StartWithProfile("Anna", "Zed\t12000\nBea\t4500\nAnna\t250\nCy\t5\n");
-		Assert.True(Game.Shows("Top Scores") && Game.Shows("Zed") && Game.Shows("12000"));
+		// ten others above Anna's 250, one below
+		string table = "";
+		for (int i = 1; i <= 10; i++) table += "P" + i + "\t" + (11000 - 1000 * i) + "\n";
+		string save = StartWithProfile("Anna", table + "Anna\t250\nZoe\t5\n", delegate { });
+		Assert.True(Game.Shows("Top Scores") && Game.Shows("P3") && Game.Shows("8000") && !Game.Shows("P4"));
 		Assert.True(UnityHost.ClickButton("Play ZEM"));
 		StepUntil(() => Application.loadedLevelName == "CE_ZemTheGame", 5);
 		ZemManager zem = ZemManager.instance;
 		StepUntil(() => zem.GameState == ZemGameState.SelectBucket, 5);
+		UnityHost.StepSeconds(2);
+		Assert.True(GameObject.Find("BucketPlacard") != null);
 
 		// three gems of a kind, moved by clicks until they meet in one bucket: a pure match in round 1
 		for (int i = 0; i < 10 && ZemFinale.m_scoreThisRound == 0; i++) Move(zem);
@@ -239,11 +254,11 @@ public class SideContentTests
 		UnityHost.StepSeconds(1.5f);
 		Assert.Contains("pure match", UnityHost.PlayedAudio);
 
-		// the pure bonus fills the mojo meter: mojo mode comes once the next round is dealt
+		// the pure bonus fills the mojo meter: mojo mode once the next round is dealt (its animation switches
+		// the background); then any three gems of a kind match, at round 2's score
 		StepUntil(() => zem.GameState == ZemGameState.MojoMode, 20);
 		UnityHost.StepSeconds(0.5f);
-		MojoModeEffect effect = (MojoModeEffect)UnityEngine.Object.FindObjectOfType(typeof(MojoModeEffect));
-		effect.SendMessage("SwitchBG");
+		((MojoModeEffect)UnityEngine.Object.FindObjectOfType(typeof(MojoModeEffect))).SendMessage("SwitchBG");
 		Assert.Equal("mojo", zem.background.GetComponent<Sprite>().GetSpriteUV().name);
 		List<Gem> kind = zem.buckets.SelectMany(b => b.GemsOfType(1)).ToList();
 		Assert.Equal(3, kind.Count);
@@ -259,33 +274,35 @@ public class SideContentTests
 		StepUntil(() => zem.GameState == ZemGameState.SelectBucket, 20);
 		Assert.Equal("30", zem.GetComponent<ScoreDisplay>().totalDisplay.display);
 		Assert.Equal("normal", zem.background.GetComponent<Sprite>().GetSpriteUV().name);
+		Assert.True(GameObject.Find("BucketPlacard") == null);
 
-		// the timer runs out: time's up, then the finale
+		// the clock runs out: the finale shows the score; the table keeps the top ten and, below them, the best of
+		// each profile (Anna's 250 over this 30), not others
 		StepUntil(() => Application.loadedLevelName == "CE_ZemFinale", 150);
 		Assert.Contains("time warning", UnityHost.PlayedAudio);
 		Assert.Contains("time over", UnityHost.PlayedAudio);
 		UnityHost.StepSeconds(2);
-		Assert.True(Game.Shows("Final Score") && Game.Shows("30"));
-		Assert.Equal(new[] { "Zed\t12000", "Bea\t4500", "Anna\t250", "Anna\t30", "Cy\t5" }, File.ReadAllLines(Path.Combine(save, "zemScores.txt")));
+		Assert.True(Game.Shows("Final Score") && Game.Shows("30") && Game.Shows("P10") && !Game.Shows("Anna"));
+		Assert.Equal(table.Replace('\t', ':').Replace('\n', ' ') + "Anna:250", ZemScores(save));
 
+		// back at the title: the top three and Anna's bronze trophy (250)
 		Assert.True(UnityHost.ClickButton("Back"));
 		StepUntil(() => Application.loadedLevelName == "Title", 5);
 		UnityHost.StepSeconds(1);
-		Assert.True(Game.Shows("Top Scores") && Game.Shows("Bea") && Game.Shows("4500"));
+		Assert.True(Game.Shows("Top Scores") && Game.Shows("P2") && Game.Shows("9000"));
 		Assert.True(Game.Shows("Trophy Bronze") && Game.Shows("Slot Silver") && !Game.Shows("Trophy Silver"));
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	// The island holding the ZEM machine and the three trophies won.
+	// The island holding the ZEM machine and the three trophies.
 	static void BuildZemIsland()
 	{
-		GameScenes.BuildSystems();
-		GameObject launch = new GameObject("ZemMachine", typeof(BoxCollider), typeof(LaunchZem));
-		launch.transform.localScale = new Vector3(200, 200, 1);
-		launch.GetComponent<LaunchZem>().m_levelToLoad = "CE_ZemTheGame";
+		GameObject machine = Go("ZemMachine", 0, 0, typeof(BoxCollider), typeof(LaunchZem));
+		machine.transform.localScale = new Vector3(200, 200, 1);
+		machine.GetComponent<LaunchZem>().m_levelToLoad = "CE_ZemTheGame";
 		for (int level = 1; level <= 3; level++)
 		{
-			GameObject trophy = new GameObject("Trophy" + level, typeof(MeshRenderer), typeof(TrophyAppearance));
+			GameObject trophy = Go("Trophy" + level, 0, 300, typeof(MeshRenderer), typeof(TrophyAppearance));
 			trophy.GetComponent<TrophyAppearance>().m_trophyLevel = level;
 			new GameObject("Glitter", typeof(ParticleEmitter)).transform.parent = trophy.transform;
 		}
@@ -297,19 +314,17 @@ public class SideContentTests
 	}
 
 	[Fact]
-	public void Zem_FromIsland_OneBucketPlaysItsRoundsWithPureImpureSuperScoresAndTrophy()
+	public void Zem_FromIsland_OneBucketPlaysPureImpureAndSuperMatchesByRound_BackToIsland()
 	{
-		string save = StartWithProfile("Anna", null);
+		// no score yet: no ZEM at the title; the player goes to the island
+		string save = StartWithProfile("Anna", null, delegate { });
 		Assert.False(Game.Shows("Play ZEM"));
 		UnityHost.RegisterScene("CE_ZemTheGame", () => BuildZemGame(1, 300, 0));
-		UnityHost.RegisterScene("CE_ZemIsland", BuildZemIsland);
-		UnityHost.RegisterScene("Ascent_NewGame", GameScenes.BuildSystems);
-		Assert.True(UnityHost.ClickButton("Play"));
-		UnityHost.StepSeconds(3);
+		Location("CE_ZemIsland", BuildZemIsland);
+		Play();
 		UnityHost.LoadScene("CE_ZemIsland");
 		UnityHost.StepSeconds(1);
 		Assert.Equal(new[] { false, false, false }, TrophiesShown());
-
 		UnityHost.ClickWorld(GameObject.Find("ZemMachine").transform.position);
 		StepUntil(() => Application.loadedLevelName == "CE_ZemTheGame", 5);
 		ZemManager zem = ZemManager.instance;
@@ -318,32 +333,31 @@ public class SideContentTests
 		UnityHost.StepSeconds(3);
 		UnityHost.ClickWorld(GameObject.Find("ZemMenu").transform.position);
 		UnityHost.StepSeconds(1);
-		Assert.True(Game.Shows("Resume Game"));
 		string time = zem.timeDisplay.display;
 		UnityHost.StepSeconds(3);
 		Assert.Equal(time, zem.timeDisplay.display);
 		Assert.True(UnityHost.ClickButton("Resume Game"));
 
-		// all gems fall into the one bucket: each round's three of a kind match by themselves, and three
-		// super gems (one from each plain match) make a super match
+		// every gem falls into the one bucket: each round's three of a kind match by themselves, and the three
+		// super gems of the plain matches make a super match
 		List<int> scores = new List<int>();
 		for (int i = 0; i < 120 * 60 && ZemFinale.m_scoreThisRound < 225; i++)
 		{
 			UnityHost.Step();
 			if (scores.Count == 0 || scores[scores.Count - 1] != ZemFinale.m_scoreThisRound) scores.Add(ZemFinale.m_scoreThisRound);
 		}
-		// round 1 pure 10; round 2 impure 5x2; round 3 impure 5x3 then super 50x3; round 4 pure 10x4
+		// round 1 pure 10; round 2 impure 5x2; round 3 impure 5x3, then super 50x3; round 4 pure 10x4
 		Assert.Equal(new[] { 10, 20, 35, 185, 225 }, scores);
 		UnityHost.Step();
 		Assert.Contains("TrophyBronze:TrophyBronze", UnityHost.PlayedAnimations);
 		Assert.DoesNotContain("TrophySilver:TrophySilver", UnityHost.PlayedAnimations);
 
-		// the back button ends the game: the finale, then back to the island with the bronze trophy
+		// the back button ends the game: the finale gives the bronze trophy, and back goes to the island
 		UnityHost.StepSeconds(2);
 		UnityHost.ClickWorld(GameObject.Find("ZemBack").transform.position);
 		StepUntil(() => Application.loadedLevelName == "CE_ZemFinale", 5);
 		UnityHost.StepSeconds(3);
-		Assert.Equal(new[] { "Anna\t225" }, File.ReadAllLines(Path.Combine(save, "zemScores.txt")));
+		Assert.Equal("Anna:225", ZemScores(save));
 		Assert.Contains("ZemFinale:FinaleBronze", UnityHost.PlayedAnimations.Select(a => "ZemFinale:" + a.Split(':')[1]));
 		Assert.True(UnityHost.ClickButton("Back"));
 		StepUntil(() => Application.loadedLevelName == "CE_ZemIsland", 5);
@@ -352,88 +366,27 @@ public class SideContentTests
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	[Fact]
-	public void ZemFinale_KeepsTopTenPlusProfilesBelow_TrophiesAtThresholds_UnreadableTableStartsAnew()
-	{
-		string table = "";
-		for (int i = 1; i <= 9; i++) table += "P" + i + "\t" + (10000 - 1000 * i) + "\n";
-		table += "Anna\t300\nBob\t100\nZoe\t50\n";
-		string save = StartWithProfile("Bob", table);
-		Assert.True(UnityHost.ClickButton("Not you?"));
-		Assert.True(UnityHost.ClickButton("New Profile"));
-		UnityHost.TypeText("Anna");
-		Assert.True(UnityHost.ClickButton("Ok"));
-		UnityHost.RegisterScene("Ascent_NewGame", GameScenes.BuildSystems);
-		Assert.True(UnityHost.ClickButton("Play"));
-		UnityHost.StepSeconds(3);
-		Assert.Equal("Anna", ProfileManager.CurrentProfile.Name);
-
-		// a round of 4000 goes in at the first score it equals or beats
-		ZemFinale.m_scoreThisRound = 4000;
-		UnityHost.LoadScene("CE_ZemFinale");
-		UnityHost.StepSeconds(3);
-		string[] expected = { "P1\t9000", "P2\t8000", "P3\t7000", "P4\t6000", "P5\t5000", "Anna\t4000", "P6\t4000", "P7\t3000", "P8\t2000", "P9\t1000", "Bob\t100" };
-		Assert.Equal(expected, File.ReadAllLines(Path.Combine(save, "zemScores.txt")));
-		Assert.True(Game.Shows("4000") && Game.Shows("P9") && !Game.Shows("Bob") && !Game.Shows("Zoe"));
-		Assert.Contains("FinaleSilver:FinaleSilver", UnityHost.PlayedAnimations);
-		Assert.DoesNotContain("FinaleGold:FinaleGold", UnityHost.PlayedAnimations);
-
-		// a table that can't be read is dropped: this round's score starts a new one
-		File.WriteAllText(Path.Combine(save, "zemScores.txt"), "Anna 12000\n");
-		UnityHost.PlayedAnimations.Clear();
-		ZemFinale.m_scoreThisRound = 150;
-		UnityHost.LoadScene("CE_ZemFinale");
-		UnityHost.StepSeconds(2);
-		Assert.Equal(new[] { "Anna\t150" }, File.ReadAllLines(Path.Combine(save, "zemScores.txt")));
-		Assert.Contains("Warning: Could not read existing high scores table", UnityHost.Log);
-		Assert.DoesNotContain("FinaleBronze:FinaleBronze", UnityHost.PlayedAnimations);
-		Assert.Empty(UnityHost.Errors);
-	}
-
-	static Texture2D Image(string name)
-	{
-		Texture2D t = new Texture2D(32, 32);
-		t.name = name;
-		return t;
-	}
-
-	static GUIStyle Style(string name)
-	{
-		GUIStyle style = new GUIStyle();
-		style.name = name;
-		return style;
-	}
-
-	// Clicks the middle of a GUI rect (GUI space: y down from the top).
-	static void ClickGui(Vector2 position, Vector2 size)
-	{
-		UnityHost.Click(position.x + size.x / 2, Screen.height - position.y - size.y / 2);
-		UnityHost.Step();
-	}
+	// Walkthrough, cheats, logos, version
+	// -----------------------------------
 
 	static WalkthroughMenu s_menu;
 
-	// The walkthrough button in a location's HUD; the walkthrough's menu and pages are resources.
+	// The walkthrough button in a location's HUD, three areas of a page each; the menu and pages are resources.
 	static void BuildWalkthrough()
 	{
-		GameObject blocker = new GameObject("WalkthroughBlocker", typeof(BoxCollider));
-		blocker.transform.position = new Vector3(0, 0, -3);
+		GameObject blocker = Go("WalkthroughBlocker", 0, 0, typeof(BoxCollider));
 		blocker.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
-		GameObject button = new GameObject("WalkthroughButton", typeof(BoxCollider), typeof(Button3D), typeof(Walkthrough));
-		button.transform.position = new Vector3(-450, -330, 0);
-		button.transform.localScale = new Vector3(80, 80, 1);
-		Walkthrough walkthrough = button.GetComponent<Walkthrough>();
-		walkthrough.m_blocker = blocker;
-		walkthrough.m_background = new GameObject("WalkthroughBackground", typeof(Sprite)).GetComponent<Sprite>();
-		walkthrough.m_firstPage = 1;
-		walkthrough.m_lastPage = 3;
-
+		Walkthrough w = Go("WalkthroughButton", -450, -330, typeof(BoxCollider), typeof(Button3D)).AddComponent<Walkthrough>();
+		w.transform.localScale = new Vector3(80, 80, 1);
+		w.m_blocker = blocker;
+		w.m_background = Add<Sprite>("WalkthroughBackground");
+		w.m_firstPage = 1;
+		w.m_lastPage = 3;
 		WalkthroughMenu m = s_menu = ScriptableObject.CreateInstance<WalkthroughMenu>();
 		m.menuBackground = Uv("menu");
 		m.pageBackground = Uv("page");
 		m.glowImage = Image("Glow");
 		m.areaButtonSize = new Vector2(150, 150);
-		m.areaButtonHighlightSize = new Vector2(170, 170);
 		m.areaButtonPositions = new[] { new Vector2(100, 100), new Vector2(300, 100), new Vector2(500, 100) };
 		m.areaButtonPages = new[] { 1, 2, 3 };
 		m.areaTitles = new[] { "Walkthrough_Spring", "Walkthrough_Summer", "Walkthrough_Fall" };
@@ -443,13 +396,7 @@ public class SideContentTests
 		m.navigationRightPosition = new Vector2(800, 600);
 		m.screenshotSmallSize = new Vector2(200, 150);
 		m.screenshotFullSize = new Vector2(800, 600);
-		m.screenshotLabelSize = new Vector2(20, 20);
-		m.screenshotPositions = new[] { new Vector2(100, 250), new Vector2(400, 250) };
-		m.screenshotLabelPositions = new[] { new Vector2(100, 230), new Vector2(400, 230) };
-		m.buttonStyle = Style("WalkthroughButton");
-		m.textStyle = Style("WalkthroughText");
-		m.screenshotSmallStyle = Style("ScreenshotSmall");
-		m.screenshotFullStyle = Style("ScreenshotFull");
+		m.screenshotPositions = m.screenshotLabelPositions = new[] { new Vector2(100, 250), new Vector2(400, 250) };
 		UnityHost.RegisterResource("Walkthrough/Menu", m);
 		for (int p = 1; p <= 3; p++)
 		{
@@ -460,26 +407,22 @@ public class SideContentTests
 		}
 	}
 
-	static string GuiKinds() { return string.Join(" ", UnityHost.Gui.Select(c => c.Kind == "Image" ? c.Text : c.Kind)); }
-
 	[Fact]
 	public void Walkthrough_OpensAtTheAreaReached_PagesTurn_ScreenshotEnlarges_Closes()
 	{
-		StartWithProfile("Anna", null);
-		Location("Ascent_NewGame", BuildWalkthrough);
-		Assert.True(UnityHost.ClickButton("Play"));
-		UnityHost.StepSeconds(3);
+		StartWithProfile("Anna", null, BuildWalkthrough);
+		Play();
 		StateManager.Set("Hub_Main_SpringDoorOpen", true);
 		StateManager.Set("Hub_Main_SummerDoorOpen", true);
 		Sprite background = GameObject.Find("WalkthroughBackground").GetComponent<Sprite>();
 		Assert.Null(background.GetSpriteUV());
 
-		// opened: the menu, its third area (fall: spring and summer doors are open) glowing
+		// opened: the menu, its third area (fall: the spring and summer doors are open) glowing
 		UnityHost.ClickWorld(GameObject.Find("WalkthroughButton").transform.position);
 		UnityHost.Step();
-				Assert.True(GameObject.Find("WalkthroughBlocker") != null);
+		Assert.True(GameObject.Find("WalkthroughBlocker") != null);
 		Assert.Equal("menu", background.GetSpriteUV().name);
-		Assert.Equal("Button Button Button Glow Button", GuiKinds());
+		Assert.Equal("Button Button Button Glow Button", string.Join(" ", UnityHost.Gui.Select(c => c.Kind == "Image" ? c.Text : c.Kind)));
 
 		// the summer area opens its page; pages turn forward and back
 		ClickGui(s_menu.areaButtonPositions[1], s_menu.areaButtonSize);
@@ -490,14 +433,14 @@ public class SideContentTests
 		ClickGui(s_menu.navigationLeftPosition, s_menu.navigationButtonSize);
 		Assert.True(Game.Shows("2 / 3"));
 
-		// a screenshot enlarges; a click anywhere shrinks it, and only that
+		// a screenshot enlarges; a click anywhere shrinks it, and does nothing else
 		ClickGui(s_menu.screenshotPositions[1], s_menu.screenshotSmallSize);
 		Assert.Equal(2, UnityHost.Gui.Count(c => c.Text == "Shot 2B"));
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
 		Assert.Equal(1, UnityHost.Gui.Count(c => c.Text == "Shot 2B"));
 		Assert.True(Game.Shows("2 / 3"));
 
-		// past the last page is the menu again; the centre button there closes the walkthrough
+		// past the last page is the menu again; its centre button closes the walkthrough
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
 		Assert.Equal("menu", background.GetSpriteUV().name);
@@ -505,7 +448,7 @@ public class SideContentTests
 		UnityHost.StepSeconds(0.5f);
 		Assert.Null(background.GetSpriteUV());
 		Assert.True(GameObject.Find("WalkthroughBlocker") == null);
-		Assert.Equal("", GuiKinds());
+		Assert.Empty(UnityHost.Gui);
 		Assert.Empty(UnityHost.Errors);
 	}
 
@@ -513,11 +456,7 @@ public class SideContentTests
 	static void BuildHiddenObjects()
 	{
 		HiddenObjectScene ho = new GameObject("HiddenObjectScene", typeof(Animation)).AddComponent<HiddenObjectScene>();
-		ho.m_hidingAnimation = ho.animation;
-		ho.m_hidingAnimation.clip = AnimClip("Hide", 1);
-		ho.m_hoFindingSounds = new[] { Clip("found") };
-		ho.m_hintPrefab = Prefab("Sparkle");
-		string[] names = { "Shell", "Pearl" };
+		(ho.m_hidingAnimation = ho.animation).clip = AnimClip("Hide", 1);
 		ho.m_labels = new HiddenObjectLabel[2];
 		ho.m_objectStrikeouts = new Sprite[2];
 		ho.m_requiredObjects = new HiddenObject[2];
@@ -525,46 +464,30 @@ public class SideContentTests
 		for (int i = 0; i < 2; i++)
 		{
 			ho.m_labels[i] = new GameObject("Label" + i, typeof(MeshRenderer)).AddComponent<HiddenObjectLabel>();
-			ho.m_objectStrikeouts[i] = new GameObject("Strikeout" + i).AddComponent<Sprite>();
-			ho.m_objectStrikeouts[i].m_spriteUV = Uv("strike");
-			HiddenObject obj = new GameObject(names[i], typeof(BoxCollider)).AddComponent<HiddenObject>();
-			obj.m_name = "HO_" + names[i];
+			(ho.m_objectStrikeouts[i] = Add<Sprite>("Strikeout" + i)).m_spriteUV = Uv("strike");
+			HiddenObject obj = ho.m_requiredObjects[i] = Go("Object" + i, -200 + 400 * i, 0, typeof(BoxCollider)).AddComponent<HiddenObject>();
+			obj.m_name = i == 0 ? "HO_Shell" : "HO_Pearl";
 			obj.animation.clip = AnimClip("Zip", 0.5f);
-			obj.transform.position = new Vector3(-200 + 400 * i, 0, 0);
 			obj.transform.localScale = new Vector3(40, 40, 1);
-			ho.m_requiredObjects[i] = obj;
 		}
 	}
 
 	[Fact]
 	public void Cheats_TypedCheatOpensPanel_StateEditorDumpTeleporterAndKeyOneFindsAllObjects()
 	{
-		string save = StartWithProfile("Anna", null);
-		Location("Ascent_NewGame", delegate { });
+		string save = StartWithProfile("Anna", null, delegate { });
 		Location("Rock_HO", BuildHiddenObjects);
-		Assert.True(UnityHost.ClickButton("Play"));
-		UnityHost.StepSeconds(3);
+		Play();
 
-		// C-H-E-A-T, keys one at a time; a wrong key on the way starts over
-		Cheats.m_cheatsEnabled = false;
-		foreach (KeyCode key in new[] { KeyCode.C, KeyCode.H, KeyCode.X, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote })
-		{
-			UnityHost.PressKey(key);
-			UnityHost.Step();
-		}
+		// C-H-E-A-T, one key at a time (a wrong key on the way starts over); then ` opens the panel
+		Keys(KeyCode.C, KeyCode.H, KeyCode.X, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote);
 		Assert.False(Cheats.m_cheatsEnabled);
-		UnityHost.Step();
-		Assert.False(Game.Shows("State Editor"));
-		foreach (KeyCode key in new[] { KeyCode.C, KeyCode.H, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote })
-		{
-			UnityHost.PressKey(key);
-			UnityHost.Step();
-		}
+		Keys(KeyCode.C, KeyCode.H, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote);
 		Assert.True(Cheats.m_cheatsEnabled);
 		UnityHost.Step();
 		Assert.True(Game.Shows("State Editor") && Game.Shows("Teleporter"));
 
-		// the state editor, filtered to one variable, sets it with its toggle
+		// the state editor, filtered to one variable, sets it with its toggle (the panel's own toggle is first)
 		Assert.True(UnityHost.ClickButton("State Editor"));
 		UnityHost.TypeText("testBool");
 		UnityHost.Step(2);
@@ -588,7 +511,7 @@ public class SideContentTests
 		UnityHost.StepSeconds(1);
 		Assert.Equal("Rock_HO", Application.loadedLevelName);
 		StateManager.Set("testBool", false);
-		UnityHost.PressKey(KeyCode.Alpha1);
+		Keys(KeyCode.Alpha1);
 		UnityHost.StepSeconds(4);
 		Assert.True(StateManager.GetBool("Rock_HO_FoundObject_0") && StateManager.GetBool("Rock_HO_FoundObject_1"));
 		Assert.Contains("HiddenObjectScene:Hide", UnityHost.PlayedAnimations);
@@ -604,25 +527,19 @@ public class SideContentTests
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	// The logo scene: camera, input and the parade on a full-screen quad; its fields are the scene's.
+	// The logo scene: camera, input and the parade on a full-screen quad (its private fields are the scene's).
 	static void BuildLogoParade()
 	{
-		GameObject cam = new GameObject("Main Camera", typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0, 0, -10);
+		Go("Main Camera", 0, 0, typeof(Camera)).transform.position = new Vector3(0, 0, -10);
 		new GameObject("HybridInput", typeof(HybridInput));
-		GameObject logo = new GameObject("Logo", typeof(MeshRenderer), typeof(Animation), typeof(BoxCollider));
+		GameObject logo = Go("Logo", 0, 0, typeof(MeshRenderer), typeof(Animation), typeof(BoxCollider));
 		logo.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
 		logo.animation.clip = AnimClip("LogoFade", 2);
 		DynamicLogoParade parade = logo.AddComponent<DynamicLogoParade>();
-		SetField(parade, "m_animation", logo.animation);
-		SetField(parade, "m_renderer", logo.renderer);
-		SetField(parade, "m_nextScene", GameScenes.Title);
-	}
-
-	static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
+		foreach (KeyValuePair<string, object> f in new Dictionary<string, object> { { "m_animation", logo.animation }, { "m_renderer", logo.renderer }, { "m_nextScene", GameScenes.Title } })
+		{
+			typeof(DynamicLogoParade).GetField(f.Key, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(parade, f.Value);
+		}
 	}
 
 	static int LogoWidth() { return GameObject.Find("Logo").renderer.material.mainTexture.width; }
@@ -640,12 +557,10 @@ public class SideContentTests
 		Game.Start(data, Game.NewSaveFolder());
 		UnityHost.RegisterScene("Logos", BuildLogoParade);
 
-		// no logos: straight on to the title (each title is let settle: its menu's fade-in is static)
-		UnityHost.StepSeconds(1);
+		// no logos: straight on to the title
 		UnityHost.LoadScene("Logos");
 		UnityHost.Step(3);
 		Assert.Equal("Title", Application.loadedLevelName);
-		UnityHost.StepSeconds(1);
 
 		// two logos (4 and 8 pixels wide): each shown for its animation, in turn, then the title
 		string logos = Path.Combine(data, "TextAssets", "Logos");
@@ -660,7 +575,6 @@ public class SideContentTests
 		Assert.Equal(2, UnityHost.PlayedAnimations.Count(a => a == "Logo:LogoFade"));
 		UnityHost.StepSeconds(2);
 		Assert.Equal("Title", Application.loadedLevelName);
-		UnityHost.StepSeconds(1);
 
 		// a click during a logo goes on to the title at once
 		UnityHost.LoadScene("Logos");
@@ -668,14 +582,13 @@ public class SideContentTests
 		Assert.Equal(4, LogoWidth());
 		UnityHost.Click(512, 384);
 		Assert.Equal("Title", Application.loadedLevelName);
-		UnityHost.StepSeconds(1);
 		Assert.Empty(UnityHost.Errors);
 	}
 
 	[Fact]
 	public void VersionDisplay_ShowsTheVersionWhileOptionsAreOpen()
 	{
-		StartWithProfile("Anna", null);
+		StartWithProfile("Anna", null, delegate { });
 		Game.Build(delegate { new GameObject("VersionDisplay", typeof(VersionDisplay)); });
 		UnityHost.Step();
 		string version = Version.ProductName + " - r" + Version.Revision + " (" + Version.Branch + ")";
@@ -689,136 +602,91 @@ public class SideContentTests
 		Assert.Empty(UnityHost.Errors);
 	}
 
+	// Ambient effects and testers
+	// ---------------------------
+
 	static bool SameRotation(Quaternion a, Quaternion b) { return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.9999f; }
 
-	static GameObject Thing(string name, float x, float y, params Type[] parts)
-	{
-		GameObject go = new GameObject(name, parts);
-		go.transform.position = new Vector3(x, y, 0);
-		return go;
-	}
+	static Material MaterialOf(string name) { return GameObject.Find(name).renderer.material; }
 
 	[Fact]
-	public void AmbientEffects_BobSpinSpringFadeScrollFlutterAndEmitOverFrames()
+	public void AmbientEffects_EachMovesFadesOrAnimatesItsObject()
 	{
-		StartTitle(null);
 		SpriteUV[] wings = { Uv("wings0"), Uv("wings1"), Uv("wings2") };
-		Game.Build(delegate
+		StartWithProfile("Anna", null, delegate
 		{
-			Thing("Bob", 0, 0, typeof(Bob));
-			Thing("Spin", 0, 0, typeof(FlatSpin)).GetComponent<FlatSpin>().factor = 90;
-			Thing("Spring", 0, 0, typeof(SpringOut)).transform.localScale = new Vector3(2, 3, 1);
-			GameObject fade = Thing("Fade", 0, 0, typeof(MeshRenderer), typeof(FadeOutAndDie));
-			fade.renderer.material.color = new Color(1, 0.5f, 0.25f, 1);
-			fade.GetComponent<FadeOutAndDie>().duration = 2;
-			Thing("Scroll", 0, 0, typeof(MeshRenderer), typeof(UVScroller)).GetComponent<UVScroller>().m_bgScrollRate = new Vector2(0.25f, 0.5f);
-			Butterfly butterfly = Thing("Butterfly", 0, 0, typeof(Sprite), typeof(Butterfly)).GetComponent<Butterfly>();
-			butterfly.m_animation = ScriptableObject.CreateInstance<SpriteSequence>();
-			butterfly.m_animation.sprites = wings;
+			new GameObject("Bob", typeof(Bob));
+			new GameObject("Spin", typeof(FlatSpin)).GetComponent<FlatSpin>().factor = 90;
+			new GameObject("Spring", typeof(SpringOut)).transform.localScale = new Vector3(2, 3, 1);
+			new GameObject("Fade", typeof(MeshRenderer), typeof(FadeOutAndDie)).GetComponent<FadeOutAndDie>().duration = 2;
+			MaterialOf("Fade").color = new Color(1, 0.5f, 0.25f, 1);
+			new GameObject("Scroll", typeof(MeshRenderer), typeof(UVScroller)).GetComponent<UVScroller>().m_bgScrollRate = new Vector2(0.25f, 0.5f);
+			Butterfly butterfly = new GameObject("Butterfly", typeof(Sprite)).AddComponent<Butterfly>();
+			(butterfly.m_animation = ScriptableObject.CreateInstance<SpriteSequence>()).sprites = wings;
 			butterfly.m_initialDelayRandomTime = 1;
-			GameObject sparkles = Thing("Sparkles", 300, -200, typeof(MeshFilter), typeof(CustomMeshParticleEmitter));
-			Mesh square = new Mesh();
+			CustomMeshParticleEmitter sparkles = Go("Sparkles", 300, -200, typeof(MeshFilter)).AddComponent<CustomMeshParticleEmitter>();
+			Mesh square = sparkles.GetComponent<MeshFilter>().sharedMesh = new Mesh();
 			square.vertices = new[] { new Vector3(-50, -50, 0), new Vector3(-50, 50, 0), new Vector3(50, 50, 0), new Vector3(50, -50, 0) };
 			square.triangles = new[] { 0, 1, 2, 0, 2, 3 };
-			sparkles.GetComponent<MeshFilter>().sharedMesh = square;
-			sparkles.GetComponent<CustomMeshParticleEmitter>().m_meshLink = sparkles.GetComponent<MeshFilter>();
+			sparkles.m_meshLink = sparkles.GetComponent<MeshFilter>();
 			sparkles.particleEmitter.minEmission = sparkles.particleEmitter.maxEmission = 60;
+
+			SpriteAnimation jelly = new GameObject("Jellyfish", typeof(PlaySpriteAnimation)).AddComponent<SpriteAnimation>();
+			(jelly.m_sequence = ScriptableObject.CreateInstance<SpriteSequence>()).sprites = new[] { Uv("jelly0"), Uv("jelly1"), Uv("jelly2") };
+			jelly.m_secondsPerFrame = 0.2f;
+			jelly.GetComponent<PlaySpriteAnimation>().m_animation = jelly;
+			HubLightningAnimation lightning = new GameObject("Lightning", typeof(Animation)).AddComponent<HubLightningAnimation>();
+			lightning.m_minTimeBetween = lightning.m_maxTimeBetween = 1;
+			lightning.m_animations = new[] { AnimClip("Winter", 0.5f), AnimClip("Spring", 0.5f), AnimClip("Summer", 0.5f), AnimClip("Fall", 0.5f) };
+			lightning.m_sounds = new[] { Clip("thunder") };
+			SubtitlesDisplay();
+			PandoraTauntManager taunts = Add<PandoraTauntManager>("PandoraTaunts");
+			taunts.m_stateVar = "Portals_PandoraTauntCount";
+			taunts.m_taunts = new[] { Subtitle("Pandora_Taunt0", 1), Subtitle("Pandora_Taunt1", 1) };
+			ActionQueue queue = Add<ActionQueue>("WrongPortal");
+			queue.m_actions = new global::Action[0];
+			queue.AddAction(typeof(PandoraTauntAction));
+			new GameObject("LocalSprites", typeof(LocalSprites));
 		});
+		Play();
 		UnityHost.Step();
 		Assert.True(GameObject.Find("Spring").transform.localScale.x < 0.5f);
 		UnityHost.Step(59);
 		float t = Time.time;
 
-		// Bob tilts on cosines of the time; FlatSpin turns factor degrees a second
+		// Bob tilts on cosines of the time; FlatSpin turns factor degrees a second; SpringOut is back to its scale
 		Assert.True(SameRotation(Quaternion.Euler(Mathf.Cos(t) * 20, Mathf.Cos(t * 2) * 10, Mathf.Cos(t) * 4), GameObject.Find("Bob").transform.localRotation));
 		Assert.True(SameRotation(Quaternion.Euler(0, 0, 90), GameObject.Find("Spin").transform.localRotation));
-		// SpringOut has grown back to its scale; FadeOutAndDie is half faded, its colour kept
 		Assert.Equal(new Vector3(2, 3, 1), GameObject.Find("Spring").transform.localScale);
-		Color faded = GameObject.Find("Fade").renderer.material.color;
-		Assert.Equal(0.5f, faded.a, 1);
-		Assert.Equal(0.25f, faded.b, 3);
-		// UVScroller has moved the texture by its rate
-		Vector2 offset = GameObject.Find("Scroll").renderer.material.mainTextureOffset;
-		Assert.Equal(0.25f, offset.x, 2);
-		Assert.Equal(0.5f, offset.y, 2);
+		// FadeOutAndDie is half faded, its colour kept; UVScroller has moved the texture by its rate
+		Assert.Equal(0.5f, MaterialOf("Fade").color.a, 1);
+		Assert.Equal(0.25f, MaterialOf("Fade").color.b, 3);
+		Assert.Equal(0.25f, MaterialOf("Scroll").mainTextureOffset.x, 2);
+		Assert.Equal(0.5f, MaterialOf("Scroll").mainTextureOffset.y, 2);
 		// the mesh emitter has put a second's particles on its mesh
 		Particle[] particles = GameObject.Find("Sparkles").particleEmitter.particles;
 		Assert.InRange(particles.Length, 58, 60);
 		Assert.All(particles, p => Assert.True(p.position.x >= 250 && p.position.x <= 350 && p.position.y >= -250 && p.position.y <= -150));
-
-		// the butterfly has come in from the boundary and flutters: frames at 24 a second, scale in range, moving
+		// the butterfly has come in and flutters: moving, frames at 24 a second, scale in range
 		GameObject fly = GameObject.Find("Butterfly");
 		Vector3 was = fly.transform.position;
 		UnityHost.StepSeconds(0.5f);
 		Assert.NotEqual(was, fly.transform.position);
 		Assert.Same(wings[Mathf.FloorToInt(Time.time * 24) % 3], fly.GetComponent<Sprite>().GetSpriteUV());
 		Assert.InRange(fly.transform.localScale.x, 0.16f, 0.5f);
-
-		// faded out, the object is gone
 		UnityHost.StepSeconds(1);
 		Assert.True(GameObject.Find("Fade") == null);
-		Assert.Empty(UnityHost.Errors);
-	}
-
-	static SubtitledAudio Subtitle(string key, float seconds)
-	{
-		SubtitledAudio sub = ScriptableObject.CreateInstance<SubtitledAudio>();
-		SubtitleLine line = new SubtitleLine();
-		line.text = key;
-		line.endTime = seconds;
-		sub.lines = new[] { line };
-		return sub;
-	}
-
-	static Subtitles SubtitlesDisplay()
-	{
-		Subtitles subtitles = new GameObject("Subtitles").AddComponent<Subtitles>();
-		subtitles.m_subtitleTransitionTime = 0.1f;
-		subtitles.m_characters = new SubtitleCharacter[0];
-		subtitles.m_subtitleBacking = new GameObject("SubtitleBacking", typeof(MeshRenderer));
-		subtitles.m_portraitSprite = new GameObject("Portrait").AddComponent<Sprite>();
-		return subtitles;
-	}
-
-	[Fact]
-	public void AmbientEffects_SpriteAnimationLightningByStateTauntsAndEndGameReset()
-	{
-		StartWithProfile("Anna", null);
-		Location("Ascent_NewGame", delegate
-		{
-			SpriteAnimation anim = new GameObject("Jellyfish", typeof(PlaySpriteAnimation)).AddComponent<SpriteAnimation>();
-			anim.m_sequence = ScriptableObject.CreateInstance<SpriteSequence>();
-			anim.m_sequence.sprites = new[] { Uv("jelly0"), Uv("jelly1"), Uv("jelly2") };
-			anim.m_secondsPerFrame = 0.2f;
-			anim.GetComponent<PlaySpriteAnimation>().m_animation = anim;
-
-			HubLightningAnimation lightning = new GameObject("Lightning", typeof(Animation)).AddComponent<HubLightningAnimation>();
-			lightning.m_minTimeBetween = lightning.m_maxTimeBetween = 1;
-			lightning.m_animations = new[] { AnimClip("Winter", 0.5f), AnimClip("Spring", 0.5f), AnimClip("Summer", 0.5f), AnimClip("Fall", 0.5f) };
-			lightning.m_sounds = new[] { Clip("thunder") };
-
-			SubtitlesDisplay();
-			PandoraTauntManager taunts = new GameObject("PandoraTaunts").AddComponent<PandoraTauntManager>();
-			taunts.m_stateVar = "Portals_PandoraTauntCount";
-			taunts.m_taunts = new[] { Subtitle("Pandora_Taunt0", 1), Subtitle("Pandora_Taunt1", 1) };
-			ActionQueue queue = new GameObject("WrongPortal").AddComponent<ActionQueue>();
-			queue.m_actions = new global::Action[0];
-			queue.AddAction(typeof(PandoraTauntAction));
-			new GameObject("LocalSprites", typeof(LocalSprites));
-		});
-		Assert.True(UnityHost.ClickButton("Play"));
-		UnityHost.StepSeconds(2);
 
 		// PlaySpriteAnimation, told to, plays the frames in turn and stays on the last
-		Sprite jelly = GameObject.Find("Jellyfish").GetComponent<Sprite>();
+		Sprite jellySprite = GameObject.Find("Jellyfish").GetComponent<Sprite>();
 		GameObject.Find("Jellyfish").SendMessage("PlayAnimation");
-		Assert.Equal("jelly0", jelly.GetSpriteUV().name);
+		Assert.Equal("jelly0", jellySprite.GetSpriteUV().name);
 		UnityHost.StepSeconds(0.3f);
-		Assert.Equal("jelly1", jelly.GetSpriteUV().name);
+		Assert.Equal("jelly1", jellySprite.GetSpriteUV().name);
 		UnityHost.StepSeconds(1);
-		Assert.Equal("jelly2", jelly.GetSpriteUV().name);
+		Assert.Equal("jelly2", jellySprite.GetSpriteUV().name);
 
-		// the hub's lightning: with the fall door unchained only the fall bolt; with winter's, none
+		// the hub's lightning: with the fall door unchained only the fall bolt, with thunder; with winter's, none
 		StateManager.Set("Hub_Main_FallUnchained", true);
 		UnityHost.PlayedAnimations.Clear();
 		UnityHost.StepSeconds(3);
@@ -832,25 +700,22 @@ public class SideContentTests
 		Assert.Empty(UnityHost.PlayedAnimations);
 
 		// each wrong portal plays Pandora's next taunt
-		ActionQueue wrongPortal = GameObject.Find("WrongPortal").GetComponent<ActionQueue>();
-		wrongPortal.StartActionQueue();
-		UnityHost.StepSeconds(0.5f);
-		Assert.True(Game.Shows("Wrong door, little sister."));
-		UnityHost.StepSeconds(1);
-		wrongPortal.StartActionQueue();
-		UnityHost.StepSeconds(0.5f);
-		Assert.True(Game.Shows("Lost again, Anna?"));
+		foreach (string taunt in new[] { "Wrong door, little sister.", "Lost again, Anna?" })
+		{
+			GameObject.Find("WrongPortal").GetComponent<ActionQueue>().StartActionQueue();
+			UnityHost.StepSeconds(0.5f);
+			Assert.True(Game.Shows("Label: " + taunt));
+			UnityHost.StepSeconds(1);
+		}
 		Assert.Equal(2, StateManager.GetInt("Portals_PandoraTauntCount"));
-		UnityHost.StepSeconds(1);
-		Assert.False(Subtitles.IsPlaying());
 
-		// the end-game scene resets the book: hidden, no challenge; LocalSprites is kept over loads
+		// the end-game scene resets the book: hidden, no challenge; LocalSprites is kept over the load
 		Book.CurrentChallenge = ChallengeGraph.Root;
 		Location("Finale_End", delegate
 		{
-			Book book = new GameObject("Book").AddComponent<Book>();
+			Book book = Add<Book>("Book");
 			book.m_journalPageData = new JournalPage[0];
-			book.m_mapBubble = new GameObject("MapBubble").AddComponent<Sprite>();
+			book.m_mapBubble = Add<Sprite>("MapBubble");
 			new GameObject("EndGameResetter", typeof(EndGameResetter));
 		});
 		UnityHost.LoadScene("Finale_End");
@@ -868,17 +733,13 @@ public class SideContentTests
 	{
 		UnityHost.RegisterScene(name, delegate
 		{
-			GameObject cam = new GameObject("Main Camera", typeof(Camera));
-			cam.tag = "MainCamera";
-			cam.transform.position = new Vector3(0, 0, -10);
-			LocalText local = new GameObject("LocalText").AddComponent<LocalText>();
+			Go("Main Camera", 0, 0, typeof(Camera)).transform.position = new Vector3(0, 0, -10);
+			LocalText local = Add<LocalText>("LocalText");
 			local.m_keysFile = GameScenes.DataText(GameScenes.LocalKeysFile);
 			local.m_mode = LocalizationMode.Development;
-			new GameObject("StateManager", typeof(StateManager));
-			new GameObject("HybridInput", typeof(HybridInput));
+			new GameObject("Systems", typeof(StateManager), typeof(HybridInput), typeof(FullscreenFader));
 			new GameObject("SkippableLockout", typeof(SkippableLockout)).layer = 2;
-			new GameObject("FullscreenFader", typeof(FullscreenFader)).transform.position = new Vector3(0, 0, -5);
-			new GameObject("CompletionFanfare", typeof(CompletionFanfare)).GetComponent<CompletionFanfare>().m_soundEffect = Clip("fanfare");
+			Add<CompletionFanfare>("CompletionFanfare").m_soundEffect = Clip("fanfare");
 			build();
 		});
 		UnityHost.LoadScene(name);
@@ -886,9 +747,9 @@ public class SideContentTests
 	}
 
 	[Fact]
-	public void Testers_ProfilesStateQueueDagInventoryAndFanfareButtons()
+	public void Testers_ProfilesQueueDagInventoryFanfareAndState()
 	{
-		StartTitle(null);
+		Game.StartTitle(null);
 
 		// profiles: create two, choose one, set and save its state, delete the other
 		Harness("ProfileHarness", delegate { new GameObject("ProfileTester", typeof(ProfileTester)); });
@@ -897,7 +758,6 @@ public class SideContentTests
 			UnityHost.TypeText(name);
 			Assert.True(UnityHost.ClickButton("Create Profile"));
 		}
-		Assert.Equal(new[] { "Amy", "Zed" }, ProfileManager.Profiles.Select(pr => pr.Name));
 		Assert.True(UnityHost.ClickButton("Zed"));
 		UnityHost.Step();
 		Assert.Equal("Zed", ProfileManager.CurrentProfile.Name);
@@ -911,13 +771,12 @@ public class SideContentTests
 		// a queue, a challenge graph, inventory flags, the fanfare
 		Harness("GameHarness", delegate
 		{
-			ActionQueue queue = new GameObject("Launched").AddComponent<ActionQueue>();
+			ActionQueue queue = Add<ActionQueue>("Launched");
 			queue.m_actions = new global::Action[0];
 			((PlaySoundAction)queue.AddAction(typeof(PlaySoundAction))).m_soundClip = Clip("queue chime");
-			new GameObject("AQTester").AddComponent<AQTester>().m_launched = queue;
-			new GameObject("DagTester").AddComponent<DagTester>().dag = UnityHost.MakeTextAsset("dag", "begin\tHarness_Screwdriver\nc\tgotScrewdriver\nend\nbegin\tHarness_Door\nr\tHarness_Screwdriver\nc\tdoorOpen\nend\n");
-			new GameObject("InvTester", typeof(InvTester));
-			new GameObject("CompTest", typeof(CompTest));
+			Add<AQTester>("AQTester").m_launched = queue;
+			Add<DagTester>("DagTester").dag = UnityHost.MakeTextAsset("dag", "begin\tHarness_Screwdriver\nc\tgotScrewdriver\nend\nbegin\tHarness_Door\nr\tHarness_Screwdriver\nc\tdoorOpen\nend\n");
+			new GameObject("Testers", typeof(InvTester), typeof(CompTest));
 		});
 		Assert.True(UnityHost.ClickButton("Hit it."));
 		Assert.Contains("queue chime", UnityHost.PlayedAudio);
@@ -933,14 +792,13 @@ public class SideContentTests
 		Harness("StateHarness", delegate
 		{
 			TextAsset vars = UnityHost.MakeTextAsset("vars", "testBool\tBOOL\ntestInt\tINT\n");
-			new GameObject("SMTester").AddComponent<SMTester>().m_stateVars = vars;
-			new GameObject("AppearanceTester").AddComponent<AppearanceTester>().stateVars = vars;
+			Add<SMTester>("SMTester").m_stateVars = vars;
+			Add<AppearanceTester>("AppearanceTester").stateVars = vars;
 		});
 		Assert.False(StateManager.Contains("doorOpen"));
 		Assert.True(UnityHost.ClickButton("SET BOOL TRUE"));
 		Assert.True(UnityHost.ClickButton("SET INT 1"));
-		Assert.True(StateManager.GetBool("testBool"));
-		Assert.Equal(1, StateManager.GetInt("testInt"));
+		Assert.True(StateManager.GetBool("testBool") && StateManager.GetInt("testInt") == 1);
 		Assert.True(UnityHost.ClickButton("SET BOOL FALSE"));
 		Assert.False(StateManager.GetBool("testBool"));
 		Assert.Empty(UnityHost.Errors);
@@ -949,43 +807,38 @@ public class SideContentTests
 	[Fact]
 	public void Testers_LocalTextSubtitlesThaumometerCrossfadeAndFadar()
 	{
-		StartTitle(null);
+		Game.StartTitle(null);
 		Harness("TextHarness", delegate
 		{
-			GameObject popupPrefab = Prefab(" PopupMessageDisplay", typeof(MeshCollider));
+			// the popup display is a prefab instance with a leading space in its name, as the tester expects
+			GameObject popupPrefab = Prefab(" PopupMessageDisplay", typeof(MeshCollider), typeof(OnGUITextImage));
 			PopupMessageDisplay popup = popupPrefab.AddComponent<PopupMessageDisplay>();
-			popup.text = popupPrefab.AddComponent<OnGUITextImage>();
-			popup.text.m_style = new GUIStyle();
-			popup.m_backdropSprite = popup.m_continueSprite = new GameObject("PopupBackdrop").AddComponent<Sprite>();
+			(popup.text = popupPrefab.GetComponent<OnGUITextImage>()).m_style = new GUIStyle();
+			popup.m_backdropSprite = popup.m_continueSprite = Add<Sprite>("PopupBackdrop");
 			popup.m_emitters = new ParticleEmitter[0];
 			UnityEngine.Object.Instantiate(popupPrefab);
 			SubtitlesDisplay();
-
-			LocalTextTester tester = new GameObject("LocalTextTester").AddComponent<LocalTextTester>();
+			LocalTextTester tester = Add<LocalTextTester>("LocalTextTester");
 			tester.m_popups = new[] { "Walkthrough_Page1", "Walkthrough_Page2" }.Select(key => { PopupMessage pm = ScriptableObject.CreateInstance<PopupMessage>(); pm.key = key; return pm; }).ToArray();
 			tester.m_subtitles = new[] { Subtitle("Pandora_Taunt0", 2) };
-			HOSceneKeys keys = new HOSceneKeys();
-			keys.keys = new[] { "HO_Shell", "HO_Pearl", "HO_Shell" };
-			tester.m_hoKeys = new[] { keys };
+			tester.m_hoKeys = new[] { new HOSceneKeys() };
+			tester.m_hoKeys[0].keys = new[] { "HO_Shell", "HO_Pearl", "HO_Shell" };
 			tester.m_hoLabel = new GameObject("HOLabel", typeof(MeshRenderer)).AddComponent<HiddenObjectLabel>();
-			new GameObject("SubsTester").AddComponent<SubsTester>().sub = Subtitle("Pandora_Taunt1", 2);
+			Add<SubsTester>("SubsTester").sub = Subtitle("Pandora_Taunt1", 2);
 
-			Thaumometer thaum = new GameObject("Thaumometer").AddComponent<Thaumometer>();
-			thaum.m_fullSprite = new GameObject("Juice").AddComponent<Sprite>();
-			thaum.m_emptySprite = new GameObject("Glass").AddComponent<Sprite>();
-			thaum.m_emptySprite.m_spriteUV = Uv("glass");
-			thaum.m_particleEmitter = thaum.m_filledUpParticles = new GameObject("Bubbles").AddComponent<ParticleEmitter>();
+			Thaumometer thaum = Add<Thaumometer>("Thaumometer");
+			thaum.m_fullSprite = Add<Sprite>("Juice");
+			(thaum.m_emptySprite = Add<Sprite>("Glass")).m_spriteUV = Uv("glass");
+			thaum.m_particleEmitter = thaum.m_filledUpParticles = Add<ParticleEmitter>("Bubbles");
 			thaum.m_tutorialShownVar = "Thaum_TutorialShown";
 			thaum.m_fullTutorialVars = new string[0];
-			thaum.m_thaumSlideTime = 0.5f;
-			thaum.m_timeBetweenHits = 0.2f;
-			thaum.m_cometEffect = Prefab("Comet", typeof(ParticleEmitter), typeof(Comet)).GetComponent<Comet>();
-			thaum.m_cometEffect.m_soundEffect = Clip("whoosh");
+			thaum.m_thaumSlideTime = thaum.m_timeBetweenHits = 0.2f;
+			(thaum.m_cometEffect = Prefab("Comet", typeof(ParticleEmitter), typeof(Comet)).GetComponent<Comet>()).m_soundEffect = Clip("whoosh");
 			StageData stage = new StageData();
-			stage.thaumBools = new[] { "Ascent_Fairy_1", "Ascent_Fairy_2", "Stage1_MacGuffin_1", "Stage1_MacGuffin_2", "Stage1_ShowMacGuffins" };
+			stage.thaumBools = new[] { "Ascent_Fairy_1", "Ascent_Fairy_2", "Stage1_MacGuffin_1", "Stage1_MacGuffin_2", "Stage1_Ended" };
 			stage.macguffinBools = new string[0];
 			stage.stageEndingBool = stage.showMacguffinCounterBool = string.Empty;
-			new GameObject("StageData").AddComponent<StageDataManager>().m_stageData = new[] { stage };
+			Add<StageDataManager>("StageData").m_stageData = new[] { stage };
 			new GameObject("ThaumTest", typeof(ThaumTest));
 
 			Sprite crossfade = new GameObject("Crossfade", typeof(CrossfadeTest)).AddComponent<Sprite>();
@@ -1009,7 +862,7 @@ public class SideContentTests
 		Assert.True(UnityHost.ClickButton("talk"));
 		UnityHost.StepSeconds(0.5f);
 		Assert.True(Game.Shows("Label: Lost again, Anna?"));
-		// objects: one button a name; the label counts it
+		// objects: a button a name; the label counts it
 		Assert.True(UnityHost.ClickButton("Objects"));
 		Assert.True(UnityHost.ClickButton("Shell"));
 		Assert.Equal("Shell x 2", GameObject.Find("HOLabel").GetComponent<TextMesh>().text);

@@ -37,16 +37,12 @@ public class WorldTests
 	const string Start = "Ascent_NewGame";
 	const string Cave = "Cave";
 
-	// Registers a location scene: the systems, a Node and what build adds. A location's camera sits
-	// behind the zoom-ups' depths (-1000 to -2000), its lockout and menu blocker in front of them.
+	// Registers a location scene: the systems, a Node and what build adds.
 	static void Location(string scene, System.Action build)
 	{
 		UnityHost.RegisterScene(scene, delegate
 		{
 			GameScenes.BuildSystems();
-			Camera.main.transform.position = new Vector3(0, 0, -3000);
-			GameObject.Find("SkippableLockout").transform.position = new Vector3(0, 0, -2500);
-			GameObject.Find("InputBlocker").transform.position = new Vector3(0, 0, -2600);
 			new GameObject("Node", typeof(Node));
 			build();
 		});
@@ -64,8 +60,6 @@ public class WorldTests
 		Assert.True(UnityHost.ClickButton("Play"));
 		UnityHost.StepSeconds(2);
 		Assert.Equal(Start, Application.loadedLevelName);
-		// the title's menus are TitleTests' concern: what follows is checked from here
-		UnityHost.Errors.Clear();
 	}
 
 	static GameObject Box(string name, float x, float y, float z, float size)

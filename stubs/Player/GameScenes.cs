@@ -34,7 +34,8 @@ public static class GameScenes
 	{
 		GameObject cam = new GameObject("Main Camera", typeof(Camera));
 		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0, 0, -10);
+		// behind everything the scenes place, zoom-ups (-2000) and their icons included
+		cam.transform.position = new Vector3(0, 0, -3000);
 
 		GameObject local = new GameObject("LocalText");
 		local.AddComponent<LocalText>().m_keysFile = DataText(LocalKeysFile);
@@ -45,16 +46,17 @@ public static class GameScenes
 
 		GameObject lockout = new GameObject("SkippableLockout", typeof(SkippableLockout), typeof(BoxCollider));
 		lockout.layer = 2;
-		lockout.transform.position = new Vector3(0, 0, -2);
+		lockout.transform.position = new Vector3(0, 0, -2500);
 		lockout.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
 
 		GameObject fader = new GameObject("FullscreenFader", typeof(FullscreenFader));
-		fader.transform.position = new Vector3(0, 0, -5);
+		fader.transform.position = new Vector3(0, 0, -2900);
+		fader.renderer.material.color = new Color(0, 0, 0, 0);
 
 		new GameObject("CompletionFanfare", typeof(CompletionFanfare)).GetComponent<CompletionFanfare>().m_soundEffect = UnityHost.MakeAudioClip("fanfare", 2);
 
 		GameObject blocker = new GameObject("InputBlocker", typeof(BoxCollider));
-		blocker.transform.position = new Vector3(0, 0, -1);
+		blocker.transform.position = new Vector3(0, 0, -2600);
 		blocker.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
 
 		SystemGUI gui = new GameObject("SystemGUI").AddComponent<SystemGUI>();
