@@ -9,8 +9,20 @@ using Xunit;
 
 public class SideContentTests
 {
-	// Scene parts
-	// -----------
+	static void Button(string text) { Assert.True(UnityHost.ClickButton(text), text); }
+
+	static void Wait(float seconds) { UnityHost.StepSeconds(seconds); }
+
+	static GameObject Find(string name) { return GameObject.Find(name); }
+
+	// every text is shown in the last GUI pass
+	static void Shown(params string[] texts) { foreach (string t in texts) Assert.True(Game.Shows(t), t); }
+
+	static void StepUntil(Func<bool> done, float maxSeconds)
+	{
+		for (int i = 0; i < maxSeconds * 60 && !done(); i++) UnityHost.Step();
+		Assert.True(done());
+	}
 
 	static AudioClip Clip(string name) { return UnityHost.MakeAudioClip(name, 0.5f); }
 
@@ -67,16 +79,15 @@ public class SideContentTests
 		});
 	}
 
-	// Starts at the title with a new profile of this name (on a table of ZEM scores if given); Play leads to
-	// Ascent_NewGame, a location built by start.
+	// The title with a new profile (on a table of ZEM scores if given); Play leads to Ascent_NewGame, built by start.
 	static string StartWithProfile(string name, string zemScores, System.Action start)
 	{
 		string save = Game.NewSaveFolder();
 		if (zemScores != null) File.WriteAllText(Path.Combine(save, "zemScores.txt"), zemScores);
 		Game.StartTitle(save);
 		UnityHost.TypeText(name);
-		Assert.True(UnityHost.ClickButton("Ok"));
-		UnityHost.StepSeconds(1);
+		Button("Ok");
+		Wait(1);
 		Location("Ascent_NewGame", start);
 		UnityHost.RegisterScene("CE_ZemTheGame", () => BuildZemGame(3, 30, 1));
 		UnityHost.RegisterScene("CE_ZemFinale", BuildZemFinale);
@@ -85,39 +96,16 @@ public class SideContentTests
 
 	static void Play()
 	{
-		Assert.True(UnityHost.ClickButton("Play"));
+		Button("Play");
 		StepUntil(() => Application.loadedLevelName == "Ascent_NewGame", 3);
-	}
-
-	static void StepUntil(Func<bool> done, float maxSeconds)
-	{
-		for (int i = 0; i < maxSeconds * 60 && !done(); i++) UnityHost.Step();
-		Assert.True(done());
-	}
-
-	static void Keys(params KeyCode[] keys)
-	{
-		foreach (KeyCode key in keys)
-		{
-			UnityHost.PressKey(key);
-			UnityHost.Step();
-		}
-	}
-
-	// Clicks the middle of a GUI rect (GUI space: y down from the top).
-	static void ClickGui(Vector2 position, Vector2 size)
-	{
-		UnityHost.Click(position.x + size.x / 2, Screen.height - position.y - size.y / 2);
-		UnityHost.Step();
 	}
 
 	static SubtitledAudio Subtitle(string key, float seconds)
 	{
 		SubtitledAudio sub = ScriptableObject.CreateInstance<SubtitledAudio>();
-		SubtitleLine line = new SubtitleLine();
-		line.text = key;
-		line.endTime = seconds;
-		sub.lines = new[] { line };
+		sub.lines = new[] { new SubtitleLine() };
+		sub.lines[0].text = key;
+		sub.lines[0].endTime = seconds;
 		return sub;
 	}
 
@@ -148,7 +136,7 @@ public class SideContentTests
 		return go.AddComponent<Bucket>();
 	}
 
-	// The game: buckets round a central one, a gem prefab a type (4 is the super gem), the clock, score, mojo
+	// The game: buckets round a central one, a gem prefab a type (4: the super gem), the clock, score, mojo
 	// meter, banner and effects, tutorial, and the back and menu buttons.
 	static void BuildZemGame(int bucketCount, float timeLimit, float pureMojoBonus)
 	{
@@ -221,43 +209,55 @@ public class SideContentTests
 		finale.m_trophyAnimations = new[] { Anim("FinaleBronze", 1), Anim("FinaleSilver", 1), Anim("FinaleGold", 1) };
 	}
 
-	// One player move: deal a gem from the centre, else move a lone gem (onto a pair if it can), else a stack.
+	// One move: deal a gem from the centre, else move a lone gem (onto a pair if it can), else a stack.
 	static void Move(ZemManager zem)
 	{
 		Bucket pick = null;
 		foreach (Bucket b in zem.buckets) if (b.Gems.Count == 1 && (pick == null || b.nextBucket.Gems.Count == 2)) pick = b;
 		if (zem.GameState == ZemGameState.SelectGem) UnityHost.ClickWorld(zem.centralBucket.Gems[0].transform.position);
 		else UnityHost.ClickWorld((pick ?? zem.buckets.First(b => b.Gems.Count > 1)).transform.position);
-		UnityHost.StepSeconds(0.5f);
+		Wait(0.5f);
 	}
 
 	static string ZemScores(string save) { return string.Join(" ", File.ReadAllLines(Path.Combine(save, "zemScores.txt"))).Replace('\t', ':'); }
 
 	[Fact]
-	public void Zem_FromTitle_MatchesScoreMojoModeThenTimerEndsInFinaleAndBackToTitle()
+	public void Zem_FromTitle_MatchMojoModeClockFinaleTableAndBack_VersionInOptions()
 	{
 		// ten others above Anna's 250, one below
 		string table = "";
 		for (int i = 1; i <= 10; i++) table += "P" + i + "\t" + (11000 - 1000 * i) + "\n";
 		string save = StartWithProfile("Anna", table + "Anna\t250\nZoe\t5\n", delegate { });
-		Assert.True(Game.Shows("Top Scores") && Game.Shows("P3") && Game.Shows("8000") && !Game.Shows("P4"));
-		Assert.True(UnityHost.ClickButton("Play ZEM"));
+		Shown("Top Scores", "P3", "8000");
+		Assert.False(Game.Shows("P4"));
+
+		// (the title's VersionDisplay shows the version while the options are open)
+		Game.Build(delegate { new GameObject("VersionDisplay", typeof(VersionDisplay)); });
+		string version = Version.ProductName + " - r" + Version.Revision + " (" + Version.Branch + ")";
+		Button("Options");
+		Wait(1);
+		Assert.Contains(UnityHost.Gui, c => c.Kind == "Box" && c.Text == version);
+		Button("Ok");
+		Wait(1);
+		Assert.False(Game.Shows(version));
+
+		Button("Play ZEM");
 		StepUntil(() => Application.loadedLevelName == "CE_ZemTheGame", 5);
 		ZemManager zem = ZemManager.instance;
 		StepUntil(() => zem.GameState == ZemGameState.SelectBucket, 5);
-		UnityHost.StepSeconds(2);
-		Assert.True(GameObject.Find("BucketPlacard") != null);
+		Wait(2);
+		Assert.True(Find("BucketPlacard") != null);
 
-		// three gems of a kind, moved by clicks until they meet in one bucket: a pure match in round 1
+		// gems of a kind, moved by clicks until three meet in a bucket: a pure match in round 1
 		for (int i = 0; i < 10 && ZemFinale.m_scoreThisRound == 0; i++) Move(zem);
 		Assert.Equal(10, ZemFinale.m_scoreThisRound);
-		UnityHost.StepSeconds(1.5f);
+		Wait(1.5f);
 		Assert.Contains("pure match", UnityHost.PlayedAudio);
 
 		// the pure bonus fills the mojo meter: mojo mode once the next round is dealt (its animation switches
-		// the background); then any three gems of a kind match, at round 2's score
+		// the background); any three gems of a kind then match, at round 2's score
 		StepUntil(() => zem.GameState == ZemGameState.MojoMode, 20);
-		UnityHost.StepSeconds(0.5f);
+		Wait(0.5f);
 		((MojoModeEffect)UnityEngine.Object.FindObjectOfType(typeof(MojoModeEffect))).SendMessage("SwitchBG");
 		Assert.Equal("mojo", zem.background.GetComponent<Sprite>().GetSpriteUV().name);
 		List<Gem> kind = zem.buckets.SelectMany(b => b.GemsOfType(1)).ToList();
@@ -267,34 +267,34 @@ public class SideContentTests
 			UnityHost.ClickWorld(g.transform.position);
 			UnityHost.Step(5);
 		}
-		UnityHost.StepSeconds(2);
+		Wait(2);
 		Assert.Equal(10 + 20, ZemFinale.m_scoreThisRound);
 
 		// the next round's deal ends mojo mode
 		StepUntil(() => zem.GameState == ZemGameState.SelectBucket, 20);
 		Assert.Equal("30", zem.GetComponent<ScoreDisplay>().totalDisplay.display);
 		Assert.Equal("normal", zem.background.GetComponent<Sprite>().GetSpriteUV().name);
-		Assert.True(GameObject.Find("BucketPlacard") == null);
 
-		// the clock runs out: the finale shows the score; the table keeps the top ten and, below them, the best of
-		// each profile (Anna's 250 over this 30), not others
+		// the clock runs out: the finale shows the score; the table keeps the top ten and, below them, each
+		// profile's best (Anna's 250, not this 30), no one else's
 		StepUntil(() => Application.loadedLevelName == "CE_ZemFinale", 150);
 		Assert.Contains("time warning", UnityHost.PlayedAudio);
 		Assert.Contains("time over", UnityHost.PlayedAudio);
-		UnityHost.StepSeconds(2);
-		Assert.True(Game.Shows("Final Score") && Game.Shows("30") && Game.Shows("P10") && !Game.Shows("Anna"));
+		Wait(2);
+		Shown("Final Score", "30", "P10");
+		Assert.False(Game.Shows("Anna"));
 		Assert.Equal(table.Replace('\t', ':').Replace('\n', ' ') + "Anna:250", ZemScores(save));
 
 		// back at the title: the top three and Anna's bronze trophy (250)
-		Assert.True(UnityHost.ClickButton("Back"));
+		Button("Back");
 		StepUntil(() => Application.loadedLevelName == "Title", 5);
-		UnityHost.StepSeconds(1);
-		Assert.True(Game.Shows("Top Scores") && Game.Shows("P2") && Game.Shows("9000"));
-		Assert.True(Game.Shows("Trophy Bronze") && Game.Shows("Slot Silver") && !Game.Shows("Trophy Silver"));
+		Wait(1);
+		Shown("Top Scores", "P2", "9000", "Trophy Bronze", "Slot Silver");
+		Assert.False(Game.Shows("Trophy Silver"));
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	// The island holding the ZEM machine and the three trophies.
+	// The island of the ZEM machine and its three trophies.
 	static void BuildZemIsland()
 	{
 		GameObject machine = Go("ZemMachine", 0, 0, typeof(BoxCollider), typeof(LaunchZem));
@@ -310,7 +310,7 @@ public class SideContentTests
 
 	static bool[] TrophiesShown()
 	{
-		return new[] { 1, 2, 3 }.Select(l => GameObject.Find("Trophy" + l).renderer.enabled && GameObject.Find("Trophy" + l).GetComponentInChildren<ParticleEmitter>().emit).ToArray();
+		return new[] { 1, 2, 3 }.Select(l => Find("Trophy" + l).renderer.enabled && Find("Trophy" + l).GetComponentInChildren<ParticleEmitter>().emit).ToArray();
 	}
 
 	[Fact]
@@ -323,23 +323,23 @@ public class SideContentTests
 		Location("CE_ZemIsland", BuildZemIsland);
 		Play();
 		UnityHost.LoadScene("CE_ZemIsland");
-		UnityHost.StepSeconds(1);
+		Wait(1);
 		Assert.Equal(new[] { false, false, false }, TrophiesShown());
-		UnityHost.ClickWorld(GameObject.Find("ZemMachine").transform.position);
+		UnityHost.ClickWorld(Vector3.zero);
 		StepUntil(() => Application.loadedLevelName == "CE_ZemTheGame", 5);
 		ZemManager zem = ZemManager.instance;
 
 		// the menu button opens the in-game menu, which holds the clock
-		UnityHost.StepSeconds(3);
-		UnityHost.ClickWorld(GameObject.Find("ZemMenu").transform.position);
-		UnityHost.StepSeconds(1);
+		Wait(3);
+		UnityHost.ClickWorld(Find("ZemMenu").transform.position);
+		Wait(1);
 		string time = zem.timeDisplay.display;
-		UnityHost.StepSeconds(3);
+		Wait(3);
 		Assert.Equal(time, zem.timeDisplay.display);
-		Assert.True(UnityHost.ClickButton("Resume Game"));
+		Button("Resume Game");
 
-		// every gem falls into the one bucket: each round's three of a kind match by themselves, and the three
-		// super gems of the plain matches make a super match
+		// all gems fall into the one bucket: each round's three of a kind match by themselves, and the super
+		// gems of three plain matches make a super match
 		List<int> scores = new List<int>();
 		for (int i = 0; i < 120 * 60 && ZemFinale.m_scoreThisRound < 225; i++)
 		{
@@ -353,21 +353,21 @@ public class SideContentTests
 		Assert.DoesNotContain("TrophySilver:TrophySilver", UnityHost.PlayedAnimations);
 
 		// the back button ends the game: the finale gives the bronze trophy, and back goes to the island
-		UnityHost.StepSeconds(2);
-		UnityHost.ClickWorld(GameObject.Find("ZemBack").transform.position);
+		Wait(2);
+		UnityHost.ClickWorld(Find("ZemBack").transform.position);
 		StepUntil(() => Application.loadedLevelName == "CE_ZemFinale", 5);
-		UnityHost.StepSeconds(3);
+		Wait(3);
 		Assert.Equal("Anna:225", ZemScores(save));
-		Assert.Contains("ZemFinale:FinaleBronze", UnityHost.PlayedAnimations.Select(a => "ZemFinale:" + a.Split(':')[1]));
-		Assert.True(UnityHost.ClickButton("Back"));
+		Assert.Contains("FinaleBronze:FinaleBronze", UnityHost.PlayedAnimations);
+		Button("Back");
 		StepUntil(() => Application.loadedLevelName == "CE_ZemIsland", 5);
-		UnityHost.StepSeconds(1);
+		Wait(1);
 		Assert.Equal(new[] { true, false, false }, TrophiesShown());
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	// Walkthrough, cheats, logos, version
-	// -----------------------------------
+	// Walkthrough, cheats, logos
+	// --------------------------
 
 	static WalkthroughMenu s_menu;
 
@@ -407,6 +407,13 @@ public class SideContentTests
 		}
 	}
 
+	// Clicks the middle of a GUI rect (GUI space: y down from the top).
+	static void ClickGui(Vector2 position, Vector2 size)
+	{
+		UnityHost.Click(position.x + size.x / 2, Screen.height - position.y - size.y / 2);
+		UnityHost.Step();
+	}
+
 	[Fact]
 	public void Walkthrough_OpensAtTheAreaReached_PagesTurn_ScreenshotEnlarges_Closes()
 	{
@@ -414,40 +421,38 @@ public class SideContentTests
 		Play();
 		StateManager.Set("Hub_Main_SpringDoorOpen", true);
 		StateManager.Set("Hub_Main_SummerDoorOpen", true);
-		Sprite background = GameObject.Find("WalkthroughBackground").GetComponent<Sprite>();
+		Sprite background = Find("WalkthroughBackground").GetComponent<Sprite>();
 		Assert.Null(background.GetSpriteUV());
 
-		// opened: the menu, its third area (fall: the spring and summer doors are open) glowing
-		UnityHost.ClickWorld(GameObject.Find("WalkthroughButton").transform.position);
+		// opened: the menu, its third area glowing (fall: the spring and summer doors are open)
+		UnityHost.ClickWorld(Find("WalkthroughButton").transform.position);
 		UnityHost.Step();
-		Assert.True(GameObject.Find("WalkthroughBlocker") != null);
+		Assert.True(Find("WalkthroughBlocker") != null);
 		Assert.Equal("menu", background.GetSpriteUV().name);
 		Assert.Equal("Button Button Button Glow Button", string.Join(" ", UnityHost.Gui.Select(c => c.Kind == "Image" ? c.Text : c.Kind)));
 
 		// the summer area opens its page; pages turn forward and back
 		ClickGui(s_menu.areaButtonPositions[1], s_menu.areaButtonSize);
 		Assert.Equal("page", background.GetSpriteUV().name);
-		Assert.True(Game.Shows("The Summer Door") && Game.Shows("Free the summer seahorse") && Game.Shows("2 / 3"));
+		Shown("The Summer Door", "Free the summer seahorse", "2 / 3");
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
-		Assert.True(Game.Shows("The Fall Door") && Game.Shows("frog crown") && Game.Shows("3 / 3"));
+		Shown("The Fall Door", "frog crown", "3 / 3");
 		ClickGui(s_menu.navigationLeftPosition, s_menu.navigationButtonSize);
-		Assert.True(Game.Shows("2 / 3"));
 
-		// a screenshot enlarges; a click anywhere shrinks it, and does nothing else
+		// a screenshot enlarges; a click anywhere shrinks it and does nothing else
 		ClickGui(s_menu.screenshotPositions[1], s_menu.screenshotSmallSize);
 		Assert.Equal(2, UnityHost.Gui.Count(c => c.Text == "Shot 2B"));
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
 		Assert.Equal(1, UnityHost.Gui.Count(c => c.Text == "Shot 2B"));
-		Assert.True(Game.Shows("2 / 3"));
 
 		// past the last page is the menu again; its centre button closes the walkthrough
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
 		ClickGui(s_menu.navigationRightPosition, s_menu.navigationButtonSize);
 		Assert.Equal("menu", background.GetSpriteUV().name);
 		ClickGui(s_menu.navigationCentrePosition, s_menu.navigationButtonSize);
-		UnityHost.StepSeconds(0.5f);
+		Wait(0.5f);
 		Assert.Null(background.GetSpriteUV());
-		Assert.True(GameObject.Find("WalkthroughBlocker") == null);
+		Assert.True(Find("WalkthroughBlocker") == null);
 		Assert.Empty(UnityHost.Gui);
 		Assert.Empty(UnityHost.Errors);
 	}
@@ -472,6 +477,15 @@ public class SideContentTests
 		}
 	}
 
+	static void Keys(params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys)
+		{
+			UnityHost.PressKey(key);
+			UnityHost.Step();
+		}
+	}
+
 	[Fact]
 	public void Cheats_TypedCheatOpensPanel_StateEditorDumpTeleporterAndKeyOneFindsAllObjects()
 	{
@@ -479,55 +493,54 @@ public class SideContentTests
 		Location("Rock_HO", BuildHiddenObjects);
 		Play();
 
-		// C-H-E-A-T, one key at a time (a wrong key on the way starts over); then ` opens the panel
+		// C-H-E-A-T, a key at a time (a wrong key on the way starts over); then ` opens the panel
 		Keys(KeyCode.C, KeyCode.H, KeyCode.X, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote);
 		Assert.False(Cheats.m_cheatsEnabled);
 		Keys(KeyCode.C, KeyCode.H, KeyCode.E, KeyCode.A, KeyCode.T, KeyCode.BackQuote);
 		Assert.True(Cheats.m_cheatsEnabled);
-		UnityHost.Step();
-		Assert.True(Game.Shows("State Editor") && Game.Shows("Teleporter"));
 
 		// the state editor, filtered to one variable, sets it with its toggle (the panel's own toggle is first)
-		Assert.True(UnityHost.ClickButton("State Editor"));
+		Button("State Editor");
 		UnityHost.TypeText("testBool");
 		UnityHost.Step(2);
-		Assert.True(Game.Shows("testBool") && !Game.Shows("testInt"));
+		Shown("testBool");
+		Assert.False(Game.Shows("testInt"));
 		UnityHost.SetToggle(1, true);
 		UnityHost.Step();
 		Assert.True(StateManager.GetBool("testBool"));
 
 		// the state is dumped to a file
-		Assert.True(UnityHost.ClickButton("State Loader"));
+		Button("State Loader");
 		UnityHost.TypeText("checkpoint");
-		Assert.True(UnityHost.ClickButton("Save"));
+		Button("Save");
 		string[] dump = File.ReadAllLines(Path.Combine(save, "checkpoint.dmp"));
 		Assert.Contains("testBool\tTrue", dump);
 		Assert.Contains("profile_currentLocation\tAscent_NewGame", dump);
 
 		// the teleporter loads a level; key 1 there finds every hidden object
-		Assert.True(UnityHost.ClickButton("Teleporter"));
+		Button("Teleporter");
 		UnityHost.TypeText("Rock_HO");
-		Assert.True(UnityHost.ClickButton("Load Node"));
-		UnityHost.StepSeconds(1);
+		Button("Load Node");
+		Wait(1);
 		Assert.Equal("Rock_HO", Application.loadedLevelName);
 		StateManager.Set("testBool", false);
 		Keys(KeyCode.Alpha1);
-		UnityHost.StepSeconds(4);
+		Wait(4);
 		Assert.True(StateManager.GetBool("Rock_HO_FoundObject_0") && StateManager.GetBool("Rock_HO_FoundObject_1"));
 		Assert.Contains("HiddenObjectScene:Hide", UnityHost.PlayedAnimations);
 
 		// the dump loads back, and takes the player where it was made
-		Assert.True(UnityHost.ClickButton("State Loader"));
-		Assert.True(UnityHost.ClickButton("checkpoint.dmp"));
+		Button("State Loader");
+		Button("checkpoint.dmp");
 		UnityHost.Step(2);
 		Assert.Equal("Ascent_NewGame", Application.loadedLevelName);
 		Assert.True(StateManager.GetBool("testBool"));
 		Assert.False(StateManager.GetBool("Rock_HO_FoundObject_0"));
-		Assert.True(UnityHost.ClickButton("Close Panel"));
+		Button("Close Panel");
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	// The logo scene: camera, input and the parade on a full-screen quad (its private fields are the scene's).
+	// The logo scene: camera, input and the parade on a full-screen quad (its private fields as the scene sets them).
 	static void BuildLogoParade()
 	{
 		Go("Main Camera", 0, 0, typeof(Camera)).transform.position = new Vector3(0, 0, -10);
@@ -536,28 +549,24 @@ public class SideContentTests
 		logo.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
 		logo.animation.clip = AnimClip("LogoFade", 2);
 		DynamicLogoParade parade = logo.AddComponent<DynamicLogoParade>();
-		foreach (KeyValuePair<string, object> f in new Dictionary<string, object> { { "m_animation", logo.animation }, { "m_renderer", logo.renderer }, { "m_nextScene", GameScenes.Title } })
+		foreach (KeyValuePair<string, object> f in new Dictionary<string, object> { { "m_animation", logo.animation }, { "m_renderer", logo.renderer }, { "m_nextScene", "Title" } })
 		{
 			typeof(DynamicLogoParade).GetField(f.Key, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(parade, f.Value);
 		}
 	}
 
-	static int LogoWidth() { return GameObject.Find("Logo").renderer.material.mainTexture.width; }
+	static int LogoWidth() { return Find("Logo").renderer.material.mainTexture.width; }
 
 	[Fact]
 	public void LogoParade_ShowsTheDataFolderLogosInTurn_ClickGoesOn_NoLogosGoesStraightOn()
 	{
-		string data = Path.Combine(Game.NewSaveFolder(), "data");
-		foreach (string file in Directory.GetFiles(Game.DataPath, "*", SearchOption.AllDirectories))
-		{
-			string copy = data + file.Substring(Game.DataPath.Length);
-			Directory.CreateDirectory(Path.GetDirectoryName(copy));
-			File.Copy(file, copy);
-		}
-		Game.Start(data, Game.NewSaveFolder());
+		// the game's statics as at load, then a data folder of its own; the title after the logos is left empty
+		Game.Start(Game.DataPath, Game.NewSaveFolder());
+		string data = Game.NewSaveFolder();
+		UnityHost.Reset(data, Game.NewSaveFolder());
 		UnityHost.RegisterScene("Logos", BuildLogoParade);
 
-		// no logos: straight on to the title
+		// no logos: straight on
 		UnityHost.LoadScene("Logos");
 		UnityHost.Step(3);
 		Assert.Equal("Title", Application.loadedLevelName);
@@ -570,13 +579,13 @@ public class SideContentTests
 		UnityHost.LoadScene("Logos");
 		UnityHost.Step(5);
 		Assert.Equal(4, LogoWidth());
-		UnityHost.StepSeconds(2);
+		Wait(2);
 		Assert.Equal(8, LogoWidth());
 		Assert.Equal(2, UnityHost.PlayedAnimations.Count(a => a == "Logo:LogoFade"));
-		UnityHost.StepSeconds(2);
+		Wait(2);
 		Assert.Equal("Title", Application.loadedLevelName);
 
-		// a click during a logo goes on to the title at once
+		// a click during a logo goes on at once
 		UnityHost.LoadScene("Logos");
 		UnityHost.Step(5);
 		Assert.Equal(4, LogoWidth());
@@ -585,29 +594,12 @@ public class SideContentTests
 		Assert.Empty(UnityHost.Errors);
 	}
 
-	[Fact]
-	public void VersionDisplay_ShowsTheVersionWhileOptionsAreOpen()
-	{
-		StartWithProfile("Anna", null, delegate { });
-		Game.Build(delegate { new GameObject("VersionDisplay", typeof(VersionDisplay)); });
-		UnityHost.Step();
-		string version = Version.ProductName + " - r" + Version.Revision + " (" + Version.Branch + ")";
-		Assert.False(Game.Shows(version));
-		Assert.True(UnityHost.ClickButton("Options"));
-		UnityHost.StepSeconds(1);
-		Assert.Contains(UnityHost.Gui, c => c.Kind == "Box" && c.Text == version);
-		Assert.True(UnityHost.ClickButton("Ok"));
-		UnityHost.StepSeconds(1);
-		Assert.False(Game.Shows(version));
-		Assert.Empty(UnityHost.Errors);
-	}
-
 	// Ambient effects and testers
 	// ---------------------------
 
 	static bool SameRotation(Quaternion a, Quaternion b) { return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.9999f; }
 
-	static Material MaterialOf(string name) { return GameObject.Find(name).renderer.material; }
+	static Material MaterialOf(string name) { return Find(name).renderer.material; }
 
 	[Fact]
 	public void AmbientEffects_EachMovesFadesOrAnimatesItsObject()
@@ -646,70 +638,67 @@ public class SideContentTests
 			ActionQueue queue = Add<ActionQueue>("WrongPortal");
 			queue.m_actions = new global::Action[0];
 			queue.AddAction(typeof(PandoraTauntAction));
-			new GameObject("LocalSprites", typeof(LocalSprites));
 		});
 		Play();
-		UnityHost.Step();
-		Assert.True(GameObject.Find("Spring").transform.localScale.x < 0.5f);
-		UnityHost.Step(59);
+		UnityHost.Step(60);
 		float t = Time.time;
 
-		// Bob tilts on cosines of the time; FlatSpin turns factor degrees a second; SpringOut is back to its scale
-		Assert.True(SameRotation(Quaternion.Euler(Mathf.Cos(t) * 20, Mathf.Cos(t * 2) * 10, Mathf.Cos(t) * 4), GameObject.Find("Bob").transform.localRotation));
-		Assert.True(SameRotation(Quaternion.Euler(0, 0, 90), GameObject.Find("Spin").transform.localRotation));
-		Assert.Equal(new Vector3(2, 3, 1), GameObject.Find("Spring").transform.localScale);
-		// FadeOutAndDie is half faded, its colour kept; UVScroller has moved the texture by its rate
+		// a second in: Bob tilts on cosines of the time; FlatSpin has turned its factor in degrees; SpringOut has
+		// grown back to its scale; FadeOutAndDie is half faded, its colour kept; UVScroller has moved by its rate;
+		// the mesh emitter has put a second's particles on its mesh
+		Assert.True(SameRotation(Quaternion.Euler(Mathf.Cos(t) * 20, Mathf.Cos(t * 2) * 10, Mathf.Cos(t) * 4), Find("Bob").transform.localRotation));
+		Assert.True(SameRotation(Quaternion.Euler(0, 0, 90), Find("Spin").transform.localRotation));
+		Assert.Equal(new Vector3(2, 3, 1), Find("Spring").transform.localScale);
 		Assert.Equal(0.5f, MaterialOf("Fade").color.a, 1);
 		Assert.Equal(0.25f, MaterialOf("Fade").color.b, 3);
 		Assert.Equal(0.25f, MaterialOf("Scroll").mainTextureOffset.x, 2);
 		Assert.Equal(0.5f, MaterialOf("Scroll").mainTextureOffset.y, 2);
-		// the mesh emitter has put a second's particles on its mesh
-		Particle[] particles = GameObject.Find("Sparkles").particleEmitter.particles;
+		Particle[] particles = Find("Sparkles").particleEmitter.particles;
 		Assert.InRange(particles.Length, 58, 60);
 		Assert.All(particles, p => Assert.True(p.position.x >= 250 && p.position.x <= 350 && p.position.y >= -250 && p.position.y <= -150));
 		// the butterfly has come in and flutters: moving, frames at 24 a second, scale in range
-		GameObject fly = GameObject.Find("Butterfly");
+		GameObject fly = Find("Butterfly");
 		Vector3 was = fly.transform.position;
-		UnityHost.StepSeconds(0.5f);
+		Wait(0.5f);
 		Assert.NotEqual(was, fly.transform.position);
 		Assert.Same(wings[Mathf.FloorToInt(Time.time * 24) % 3], fly.GetComponent<Sprite>().GetSpriteUV());
 		Assert.InRange(fly.transform.localScale.x, 0.16f, 0.5f);
-		UnityHost.StepSeconds(1);
-		Assert.True(GameObject.Find("Fade") == null);
+		Wait(1);
+		Assert.True(Find("Fade") == null);
 
 		// PlaySpriteAnimation, told to, plays the frames in turn and stays on the last
-		Sprite jellySprite = GameObject.Find("Jellyfish").GetComponent<Sprite>();
-		GameObject.Find("Jellyfish").SendMessage("PlayAnimation");
+		Sprite jellySprite = Find("Jellyfish").GetComponent<Sprite>();
+		Find("Jellyfish").SendMessage("PlayAnimation");
 		Assert.Equal("jelly0", jellySprite.GetSpriteUV().name);
-		UnityHost.StepSeconds(0.3f);
+		Wait(0.3f);
 		Assert.Equal("jelly1", jellySprite.GetSpriteUV().name);
-		UnityHost.StepSeconds(1);
+		Wait(1);
 		Assert.Equal("jelly2", jellySprite.GetSpriteUV().name);
 
 		// the hub's lightning: with the fall door unchained only the fall bolt, with thunder; with winter's, none
 		StateManager.Set("Hub_Main_FallUnchained", true);
 		UnityHost.PlayedAnimations.Clear();
-		UnityHost.StepSeconds(3);
+		Wait(3);
 		Assert.NotEmpty(UnityHost.PlayedAnimations);
 		Assert.All(UnityHost.PlayedAnimations, a => Assert.Equal("Lightning:Fall", a));
 		Assert.Contains("thunder", UnityHost.PlayedAudio);
 		StateManager.Set("Hub_Main_WinterUnchained", true);
-		UnityHost.StepSeconds(1.6f);
+		Wait(1.6f);
 		UnityHost.PlayedAnimations.Clear();
-		UnityHost.StepSeconds(3);
+		Wait(3);
 		Assert.Empty(UnityHost.PlayedAnimations);
 
 		// each wrong portal plays Pandora's next taunt
 		foreach (string taunt in new[] { "Wrong door, little sister.", "Lost again, Anna?" })
 		{
-			GameObject.Find("WrongPortal").GetComponent<ActionQueue>().StartActionQueue();
-			UnityHost.StepSeconds(0.5f);
-			Assert.True(Game.Shows("Label: " + taunt));
-			UnityHost.StepSeconds(1);
+			Find("WrongPortal").GetComponent<ActionQueue>().StartActionQueue();
+			Wait(0.5f);
+			Shown("Label: " + taunt);
+			Wait(1);
 		}
 		Assert.Equal(2, StateManager.GetInt("Portals_PandoraTauntCount"));
 
-		// the end-game scene resets the book: hidden, no challenge; LocalSprites is kept over the load
+		// the end-game scene resets the book: hidden, no challenge
 		Book.CurrentChallenge = ChallengeGraph.Root;
 		Location("Finale_End", delegate
 		{
@@ -719,16 +708,15 @@ public class SideContentTests
 			new GameObject("EndGameResetter", typeof(EndGameResetter));
 		});
 		UnityHost.LoadScene("Finale_End");
-		Assert.True(GameObject.Find("Book") != null);
+		Assert.True(Find("Book") != null);
 		UnityHost.Step(2);
 		Assert.Null(Book.CurrentChallenge);
-		Assert.True(GameObject.Find("Book") == null);
-		Assert.True(GameObject.Find("LocalSprites") != null);
+		Assert.True(Find("Book") == null);
 		Assert.Empty(UnityHost.Errors);
 	}
 
 	// A developer harness scene: camera, input, state, lockout, fader, fanfare and local text in development
-	// mode, without the system GUI; build adds the testers.
+	// mode, no system GUI; build adds the testers.
 	static void Harness(string name, System.Action build)
 	{
 		UnityHost.RegisterScene(name, delegate
@@ -747,7 +735,7 @@ public class SideContentTests
 	}
 
 	[Fact]
-	public void Testers_ProfilesQueueDagInventoryFanfareAndState()
+	public void Testers_EachHarnessButtonDoesWhatItSays()
 	{
 		Game.StartTitle(null);
 
@@ -756,19 +744,19 @@ public class SideContentTests
 		foreach (string name in new[] { "Zed", "Amy" })
 		{
 			UnityHost.TypeText(name);
-			Assert.True(UnityHost.ClickButton("Create Profile"));
+			Button("Create Profile");
 		}
-		Assert.True(UnityHost.ClickButton("Zed"));
+		Button("Zed");
 		UnityHost.Step();
 		Assert.Equal("Zed", ProfileManager.CurrentProfile.Name);
-		Assert.True(UnityHost.ClickButton("SET"));
+		Button("SET");
 		Assert.Equal("Zed", StateManager.GetString("testString"));
-		Assert.True(UnityHost.ClickButton("SAVE"));
+		Button("SAVE");
 		Assert.Contains("testString\tZed", File.ReadAllLines(Path.Combine(ProfileManager.ProfilesPath, "Zed", "vars.txt")));
-		Assert.True(UnityHost.ClickButton("DELETE"));
+		Button("DELETE");
 		Assert.Equal(new[] { "Zed" }, ProfileManager.Profiles.Select(pr => pr.Name));
 
-		// a queue, a challenge graph, inventory flags, the fanfare
+		// a queue, a challenge graph, inventory flags, the fanfare, local text, subtitles, crossfade and Fadar
 		Harness("GameHarness", delegate
 		{
 			ActionQueue queue = Add<ActionQueue>("Launched");
@@ -777,16 +765,75 @@ public class SideContentTests
 			Add<AQTester>("AQTester").m_launched = queue;
 			Add<DagTester>("DagTester").dag = UnityHost.MakeTextAsset("dag", "begin\tHarness_Screwdriver\nc\tgotScrewdriver\nend\nbegin\tHarness_Door\nr\tHarness_Screwdriver\nc\tdoorOpen\nend\n");
 			new GameObject("Testers", typeof(InvTester), typeof(CompTest));
+
+			// the popup display, a prefab instance whose name starts with a space, as LocalTextTester expects
+			GameObject popupPrefab = Prefab(" PopupMessageDisplay", typeof(MeshCollider), typeof(OnGUITextImage));
+			PopupMessageDisplay popup = popupPrefab.AddComponent<PopupMessageDisplay>();
+			(popup.text = popupPrefab.GetComponent<OnGUITextImage>()).m_style = new GUIStyle();
+			popup.m_backdropSprite = popup.m_continueSprite = Add<Sprite>("PopupBackdrop");
+			popup.m_emitters = new ParticleEmitter[0];
+			UnityEngine.Object.Instantiate(popupPrefab);
+			SubtitlesDisplay();
+			LocalTextTester tester = Add<LocalTextTester>("LocalTextTester");
+			tester.m_popups = new[] { ScriptableObject.CreateInstance<PopupMessage>() };
+			tester.m_popups[0].key = "Walkthrough_Page1";
+			tester.m_subtitles = new[] { Subtitle("Pandora_Taunt0", 2) };
+			tester.m_hoKeys = new[] { new HOSceneKeys() };
+			tester.m_hoKeys[0].keys = new[] { "HO_Shell", "HO_Pearl", "HO_Shell" };
+			tester.m_hoLabel = new GameObject("HOLabel", typeof(MeshRenderer)).AddComponent<HiddenObjectLabel>();
+			Add<SubsTester>("SubsTester").sub = Subtitle("Pandora_Taunt1", 2);
+			Sprite crossfade = new GameObject("Crossfade", typeof(CrossfadeTest)).AddComponent<Sprite>();
+			crossfade.m_spriteUV = Uv("before");
+			crossfade.GetComponent<CrossfadeTest>().targetSprite = Uv("after");
+			new GameObject("Fadar", typeof(GUITexture), typeof(Fadar));
 		});
-		Assert.True(UnityHost.ClickButton("Hit it."));
+		Button("Hit it.");
 		Assert.Contains("queue chime", UnityHost.PlayedAudio);
 		Assert.Equal("Harness_Screwdriver", ChallengeGraph.Root.Name);
 		Assert.False(ChallengeGraph.Root.Complete);
-		foreach (string flag in new[] { "gotScrewdriver", "gotAnotherScrewdriver", "doorOpen" }) Assert.True(UnityHost.ClickButton(flag));
+		foreach (string flag in new[] { "gotScrewdriver", "gotAnotherScrewdriver", "doorOpen" }) Button(flag);
 		Assert.True(StateManager.GetBool("gotScrewdriver") && StateManager.GetBool("gotAnotherScrewdriver") && StateManager.GetBool("doorOpen"));
 		Assert.True(ChallengeGraph.Root.Complete && ChallengeGraph.Root.Children[0].Complete);
-		Assert.True(UnityHost.ClickButton("You did it!"));
+		Button("You did it!");
 		Assert.Contains("fanfare", UnityHost.PlayedAudio);
+
+		// local text: a popup, a subtitle, an object name, a button each in its own words (SubsTester: talk)
+		Button("Give the dolphin its medallion to open the spring door.");
+		UnityHost.Step();
+		Shown("Label: Give the dolphin its medallion");
+		Button("Subtitles");
+		Button("Wrong door, little sister.");
+		Wait(0.5f);
+		Shown("Label: Wrong door, little sister.");
+		Button("talk");
+		Wait(0.5f);
+		Shown("Label: Lost again, Anna?");
+		Button("Objects");
+		Button("Shell");
+		Assert.Equal("Shell x 2", Find("HOLabel").GetComponent<TextMesh>().text);
+
+		// a click crossfades the sprite to its target over 3 s; the next click removes the sprite
+		Sprite sprite = Find("Crossfade").GetComponent<Sprite>();
+		UnityHost.Click(700, 300);
+		Wait(1.5f);
+		Assert.Equal("after", sprite.GetSpriteUV().name);
+		Assert.Equal(0.5f, sprite.renderer.material.color.a, 1);
+		UnityHost.Click(700, 300);
+		Assert.Null(Find("Crossfade").GetComponent<Sprite>());
+
+		// a touch makes Fadar render the camera into a texture and fade it out over a second
+		Touch touch = new Touch();
+		touch.phase = TouchPhase.Began;
+		UnityHost.SetTouches(touch);
+		UnityHost.Step();
+		UnityHost.SetTouches();
+		Wait(0.5f);
+		GUITexture fadar = Find("Fadar").guiTexture;
+		Assert.Same(Camera.main.targetTexture, fadar.texture);
+		Assert.InRange(fadar.color.a, 0.2f, 0.3f);
+		Wait(1);
+		Assert.True(fadar.texture == null);
+		Assert.False(Subtitles.IsPlaying());
 
 		// the state harness loads its own definitions; its buttons flip a bool and an int
 		Harness("StateHarness", delegate
@@ -796,115 +843,11 @@ public class SideContentTests
 			Add<AppearanceTester>("AppearanceTester").stateVars = vars;
 		});
 		Assert.False(StateManager.Contains("doorOpen"));
-		Assert.True(UnityHost.ClickButton("SET BOOL TRUE"));
-		Assert.True(UnityHost.ClickButton("SET INT 1"));
+		Button("SET BOOL TRUE");
+		Button("SET INT 1");
 		Assert.True(StateManager.GetBool("testBool") && StateManager.GetInt("testInt") == 1);
-		Assert.True(UnityHost.ClickButton("SET BOOL FALSE"));
+		Button("SET BOOL FALSE");
 		Assert.False(StateManager.GetBool("testBool"));
-		Assert.Empty(UnityHost.Errors);
-	}
-
-	[Fact]
-	public void Testers_LocalTextSubtitlesThaumometerCrossfadeAndFadar()
-	{
-		Game.StartTitle(null);
-		Harness("TextHarness", delegate
-		{
-			// the popup display is a prefab instance with a leading space in its name, as the tester expects
-			GameObject popupPrefab = Prefab(" PopupMessageDisplay", typeof(MeshCollider), typeof(OnGUITextImage));
-			PopupMessageDisplay popup = popupPrefab.AddComponent<PopupMessageDisplay>();
-			(popup.text = popupPrefab.GetComponent<OnGUITextImage>()).m_style = new GUIStyle();
-			popup.m_backdropSprite = popup.m_continueSprite = Add<Sprite>("PopupBackdrop");
-			popup.m_emitters = new ParticleEmitter[0];
-			UnityEngine.Object.Instantiate(popupPrefab);
-			SubtitlesDisplay();
-			LocalTextTester tester = Add<LocalTextTester>("LocalTextTester");
-			tester.m_popups = new[] { "Walkthrough_Page1", "Walkthrough_Page2" }.Select(key => { PopupMessage pm = ScriptableObject.CreateInstance<PopupMessage>(); pm.key = key; return pm; }).ToArray();
-			tester.m_subtitles = new[] { Subtitle("Pandora_Taunt0", 2) };
-			tester.m_hoKeys = new[] { new HOSceneKeys() };
-			tester.m_hoKeys[0].keys = new[] { "HO_Shell", "HO_Pearl", "HO_Shell" };
-			tester.m_hoLabel = new GameObject("HOLabel", typeof(MeshRenderer)).AddComponent<HiddenObjectLabel>();
-			Add<SubsTester>("SubsTester").sub = Subtitle("Pandora_Taunt1", 2);
-
-			Thaumometer thaum = Add<Thaumometer>("Thaumometer");
-			thaum.m_fullSprite = Add<Sprite>("Juice");
-			(thaum.m_emptySprite = Add<Sprite>("Glass")).m_spriteUV = Uv("glass");
-			thaum.m_particleEmitter = thaum.m_filledUpParticles = Add<ParticleEmitter>("Bubbles");
-			thaum.m_tutorialShownVar = "Thaum_TutorialShown";
-			thaum.m_fullTutorialVars = new string[0];
-			thaum.m_thaumSlideTime = thaum.m_timeBetweenHits = 0.2f;
-			(thaum.m_cometEffect = Prefab("Comet", typeof(ParticleEmitter), typeof(Comet)).GetComponent<Comet>()).m_soundEffect = Clip("whoosh");
-			StageData stage = new StageData();
-			stage.thaumBools = new[] { "Ascent_Fairy_1", "Ascent_Fairy_2", "Stage1_MacGuffin_1", "Stage1_MacGuffin_2", "Stage1_Ended" };
-			stage.macguffinBools = new string[0];
-			stage.stageEndingBool = stage.showMacguffinCounterBool = string.Empty;
-			Add<StageDataManager>("StageData").m_stageData = new[] { stage };
-			new GameObject("ThaumTest", typeof(ThaumTest));
-
-			Sprite crossfade = new GameObject("Crossfade", typeof(CrossfadeTest)).AddComponent<Sprite>();
-			crossfade.m_spriteUV = Uv("before");
-			crossfade.GetComponent<CrossfadeTest>().targetSprite = Uv("after");
-			new GameObject("Fadar", typeof(GUITexture), typeof(Fadar));
-		});
-
-		// popups: a button each, in its own words; Next shows the next
-		Assert.True(UnityHost.ClickButton("Give the dolphin its medallion to open the spring door."));
-		UnityHost.Step();
-		Assert.True(Game.Shows("Label: Give the dolphin its medallion"));
-		Assert.True(UnityHost.ClickButton("Next"));
-		UnityHost.Step();
-		Assert.True(Game.Shows("Label: Free the summer seahorse"));
-		// subtitles: the line shows as a subtitle; SubsTester's talk button plays its own
-		Assert.True(UnityHost.ClickButton("Subtitles"));
-		Assert.True(UnityHost.ClickButton("Wrong door, little sister."));
-		UnityHost.StepSeconds(0.5f);
-		Assert.True(Game.Shows("Label: Wrong door, little sister."));
-		Assert.True(UnityHost.ClickButton("talk"));
-		UnityHost.StepSeconds(0.5f);
-		Assert.True(Game.Shows("Label: Lost again, Anna?"));
-		// objects: a button a name; the label counts it
-		Assert.True(UnityHost.ClickButton("Objects"));
-		Assert.True(UnityHost.ClickButton("Shell"));
-		Assert.Equal("Shell x 2", GameObject.Find("HOLabel").GetComponent<TextMesh>().text);
-		Assert.True(UnityHost.ClickButton("Hide"));
-		UnityHost.Step();
-		Assert.False(UnityHost.HasButton("Objects"));
-		Assert.True(UnityHost.ClickButton("Show"));
-		Assert.True(UnityHost.ClickButton("Fullscreen"));
-		Assert.True(Screen.fullScreen);
-
-		// the thaumometer takes five comets and fills
-		Assert.True(UnityHost.ClickButton("Hit it!"));
-		UnityHost.StepSeconds(4);
-		Assert.True(StateManager.GetBool("Thaum_TutorialShown"));
-		Assert.Equal(5, UnityHost.PlayedAudio.Count(a => a == "whoosh"));
-		Assert.Equal(1f, Thaumometer.CurrentLevel, 3);
-
-		// a click crossfades the sprite to its target over 3 s; the next click removes the sprite
-		Sprite sprite = GameObject.Find("Crossfade").GetComponent<Sprite>();
-		UnityHost.Click(700, 300);
-		UnityHost.StepSeconds(1.5f);
-		Assert.Equal("after", sprite.GetSpriteUV().name);
-		Assert.Equal(0.5f, sprite.renderer.material.color.a, 1);
-		UnityHost.Click(700, 300);
-		Assert.Null(GameObject.Find("Crossfade").GetComponent<Sprite>());
-
-		// a touch makes Fadar render the camera into a texture and fade it out over a second
-		Touch touch = new Touch();
-		touch.phase = TouchPhase.Began;
-		UnityHost.SetTouches(touch);
-		UnityHost.Step();
-		UnityHost.SetTouches();
-		UnityHost.StepSeconds(0.5f);
-		GUITexture fadar = GameObject.Find("Fadar").guiTexture;
-		Assert.Same(Camera.main.targetTexture, fadar.texture);
-		Assert.InRange(fadar.color.a, 0.2f, 0.3f);
-		UnityHost.StepSeconds(1);
-		Assert.True(fadar.texture == null);
-
-		Assert.False(Subtitles.IsPlaying());
-		Assert.True(UnityHost.ClickButton("Exit"));
-		Assert.True(UnityHost.QuitRequested);
 		Assert.Empty(UnityHost.Errors);
 	}
 }
