@@ -19,10 +19,9 @@ public class Sprite : MonoBehaviour
 	/// </summary>
 	public SpriteMaterial m_spriteMaterial = SpriteMaterial.Transparent;
 	
-	// Cropping, as a fraction of the image size, from each side.
+	// Cropping, as a fraction of the image size, from the top, bottom and right.
 	public float m_topBorder;
 	public float m_bottomBorder;
-	public float m_leftBorder;
 	public float m_rightBorder;
 	
 	/// <summary>
@@ -290,17 +289,16 @@ public class Sprite : MonoBehaviour
 			return;
 		}
 		
-		float left = Mathf.Clamp01(m_leftBorder);
 		float right = Mathf.Clamp01(m_rightBorder);
 		float top = Mathf.Clamp01(m_topBorder);
 		float bottom = Mathf.Clamp01(m_bottomBorder);
-		float shownWidth = Mathf.Max(0, 1 - left - right);
+		float shownWidth = Mathf.Max(0, 1 - right);
 		float shownHeight = Mathf.Max(0, 1 - top - bottom);
 		
 		// quad, centred on the object, one unit a pixel
 		float w = m_spriteUV.size.x;
 		float h = m_spriteUV.size.y;
-		float x0 = -w / 2 + w * left;
+		float x0 = -w / 2;
 		float y0 = -h / 2 + h * bottom;
 		float x1 = x0 + w * shownWidth;
 		float y1 = y0 + h * shownHeight;
@@ -317,7 +315,7 @@ public class Sprite : MonoBehaviour
 		{
 			Rect r = m_spriteUV.uv;
 			mat.mainTexture = m_spriteUV.atlas;
-			mat.mainTextureOffset = new Vector2(r.x + r.width * left, r.y + r.height * bottom);
+			mat.mainTextureOffset = new Vector2(r.x, r.y + r.height * bottom);
 			mat.mainTextureScale = new Vector2(r.width * shownWidth, r.height * shownHeight);
 		}
 	}
