@@ -209,7 +209,7 @@ public class AdventureTests
 			"m_hintPrefab", MakePrefab(new GameObject("Sparkle")), "m_hidingAnimation", ho.animation,
 			"m_hoFindingSounds", new[] { MakeAudioClip("found", 0.5f) }, "m_actionQueue", Queue("HODone", "Rock_HO_Completed"));
 		var absorber = Box(Add<HiddenObjectClickAbsorber>("ClickAbsorber", 0, 0, 10), 1024, 768);
-		Set(absorber, "emitter", With<ParticleEmitter>(absorber), "clickypantsCursor", Spr("ClickypantsCursor", 0, 0, -20, null, "cursor"));
+		Set(absorber, "emitter", Add<ParticleEmitter>("MissSparks", 0, 0, 0, absorber.transform), "clickypantsCursor", Spr("ClickypantsCursor", 0, 0, -20, null, "cursor"));
 	}
 
 	static HiddenObject[] Clickable() { return FindAll<HiddenObject>().Where(o => o.collider != null).ToArray(); }
@@ -231,9 +231,9 @@ public class AdventureTests
 		// three quick misses block clicks for a while
 		for (int i = 0; i < 3; i++) Click(100, 700);
 		ClickAt(chosen[0].name);
-		Wait(1);
-		Assert.True(chosen[0].gameObject.active);
-		Wait(4);
+		Wait(3);
+		Assert.Equal(0, Struck());
+		Wait(2);
 
 		// a click finds it: label struck, find saved in the profile
 		ClickAt(chosen[0].name);

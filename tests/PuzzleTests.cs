@@ -667,8 +667,7 @@ public class PuzzleTests
 		UnityHost.StepSeconds(5);
 		Assert.True(Var("Rock_DoorLock_Opened"));
 		Assert.Equal("2", Saved("Rock_DoorLock_CurrentLevel"));
-		Assert.Equal("True", Saved("Rock_DoorLock_Completed"));
-		Assert.Empty(UnityHost.Errors);
+		AssertDone(grid, "Rock_DoorLock_Completed");
 	}
 
 	[Fact]
@@ -697,6 +696,13 @@ public class PuzzleTests
 		StateManager.Set("Treasury_Journal_Cartridge0", true);
 		Click(button, 0.1f);
 		Assert.True(Game.Shows("- Entry 1.\n\tMummy and Daddy love me very much"));
+		// the other cartridges' entries, as the dictionary holds them
+		for (int i = 1; i + 1 < JournalMachine.m_entryContent.Length; i++)
+		{
+			button.m_index = i;
+			Click(button, 0.1f);
+			Assert.True(Game.Shows(JournalMachine.m_entryContent[i + 1]));
+		}
 		Assert.Empty(UnityHost.Errors);
 	}
 

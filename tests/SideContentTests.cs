@@ -231,8 +231,7 @@ public class SideContentTests
 		Shown("Top Scores", "P3", "8000");
 		Assert.False(Game.Shows("P4"));
 
-		// (the title's VersionDisplay shows the version while the options are open)
-		Game.Build(delegate { new GameObject("VersionDisplay", typeof(VersionDisplay)); });
+		// the title's VersionDisplay shows the version while the options are open
 		string version = Version.ProductName + " - r" + Version.Revision + " (" + Version.Branch + ")";
 		Button("Options");
 		Wait(1);

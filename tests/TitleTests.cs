@@ -209,6 +209,20 @@ public class TitleTests
 	}
 
 	[Fact]
+	public void SpecialContentShowsTheBonusTextsThenOkReturns()
+	{
+		Game.StartTitle(null);
+		MakeProfile("Alice");
+		Assert.True(UnityHost.ClickButton("Special Content"));
+		UnityHost.StepSeconds(1);
+		foreach (string text in SystemGUI.m_bonusStrings) Assert.True(Game.Shows(text));
+		Assert.True(UnityHost.ClickButton("Ok"));
+		UnityHost.StepSeconds(1);
+		Assert.True(Game.Shows("Welcome,"));
+		Assert.Empty(UnityHost.Errors);
+	}
+
+	[Fact]
 	public void QuitAsksFirst()
 	{
 		Game.StartTitle(null);
@@ -288,12 +302,25 @@ public class TitleTests
 	[Fact]
 	public void MenuTextsComeFromTheDictionary()
 	{
-		Game.StartTitle(null);
+		// a copy of the data whose dictionary gives Play another text
+		string data = Path.Combine(Game.NewSaveFolder(), "data");
+		foreach (string file in Directory.GetFiles(Game.DataPath, "*", SearchOption.AllDirectories))
+		{
+			string copy = data + file.Substring(Game.DataPath.Length);
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		string dictionary = Path.Combine(data, "Localization", "English.local", "Dictionary.txt");
+		string[] keys = File.ReadAllLines(Path.Combine(data, GameScenes.LocalKeysFile));
+		string[] texts = File.ReadAllLines(dictionary);
+		texts[System.Array.IndexOf(keys, SystemGUI.m_playButtonKey)] = "Begin";
+		File.WriteAllLines(dictionary, texts);
+
+		Game.Start(data, Game.NewSaveFolder());
+		UnityHost.StepSeconds(1);
 		MakeProfile("Alice");
-		string[] keys = File.ReadAllLines(Path.Combine(Game.DataPath, GameScenes.LocalKeysFile));
-		string[] texts = File.ReadAllLines(Path.Combine(Game.DataPath, "Localization", "English.local", "Dictionary.txt"));
-		int play = System.Array.IndexOf(keys, SystemGUI.m_playButtonKey);
-		Assert.True(UnityHost.HasButton(texts[play]));
+		Assert.True(UnityHost.HasButton("Begin"));
+		Assert.False(UnityHost.HasButton("Play"));
 		Assert.Equal("<key not found>", LocalText.Get("No such key"));
 	}
 }

@@ -275,7 +275,9 @@ public class WorldTests
 			GameObject back = Box("BackButton", 0, -330, -100, 60);
 			back.AddComponent<Sprite>().m_spriteUV = Image("back");
 			back.AddComponent<BackButton>();
-			Box("BackHotspot", 0, -380, 0, 20).AddComponent<MoveToNode>().m_nodeName = Start;
+			GameObject hotspot = Box("BackHotspot", 0, -380, 0, 20);
+			hotspot.AddComponent<MoveToNode>().m_nodeName = Start;
+			GameObject.Find("Node").GetComponent<Node>().m_backHotspot = hotspot.collider;
 		});
 		Assert.Equal(Start, StateManager.GetString("profile_currentLocation"));
 		AnimationState badgeIn = GameObject.Find("NodeCompleteBadge").animation["BadgeIn"];
@@ -316,9 +318,7 @@ public class WorldTests
 		Assert.Equal(1f, badgeIn.normalizedTime);
 		Assert.False(badgeIn.enabled);
 
-		// the back button does what its hotspot does
-		BackButton.BackHotspot = GameObject.Find("BackHotspot").collider;
-		UnityHost.StepSeconds(1);
+		// the back button does what the node's back hotspot does
 		Click(0, -330);
 		UnityHost.StepSeconds(2);
 		Assert.Equal(Start, Application.loadedLevelName);
@@ -437,8 +437,12 @@ public class WorldTests
 	public void J11_PressDragAndReleaseReachTheObjectUnderThePointer_Draggable_Button3D()
 	{
 		Probe piece = null, button = null;
+		ActionQueue hideAndShow = null;
 		PlayInto(delegate
 		{
+			hideAndShow = Queue("HideAndShow", typeof(ShowGUIAction), typeof(WaitForSecondsAction), typeof(ShowGUIAction));
+			((WaitForSecondsAction)hideAndShow.m_actions[1]).m_seconds = 1;
+			((ShowGUIAction)hideAndShow.m_actions[2]).m_showGUI = true;
 			GameObject p = Box("Piece", 0, 0, 0, 50);
 			piece = p.AddComponent<Probe>();
 			p.AddComponent<Draggable>().m_clampTo = new Rect(-300, -300, 600, 600);
@@ -480,14 +484,19 @@ public class WorldTests
 		Click(300, -300);
 		Assert.Contains("Pressed", button.m_got);
 
-		// a hidden HUD takes no clicks, and its buttons don't answer
+		// a HUD that a queue hides takes no clicks, and its buttons don't answer
 		button.m_got.Clear();
-		GameGUIManager.Visible = false;
+		hideAndShow.StartActionQueue();
 		UnityHost.Step();
 		Click(300, -300);
 		Assert.Empty(button.m_got);
 		button.SendMessage("OnInputUp", Vector2.zero);
 		Assert.DoesNotContain("Pressed", button.m_got);
+
+		// once the queue shows it again, it takes clicks
+		UnityHost.StepSeconds(1.1f);
+		Click(300, -300);
+		Assert.Contains("Pressed", button.m_got);
 		Assert.Empty(UnityHost.Errors);
 	}
 

@@ -67,6 +67,7 @@ public class LaserGrid : Puzzle
 
 	protected override IEnumerator OnCompleted()
 	{
+		Active = false;
 		SkippableLockout.Add();
 		StateManager.Set("Rock_DoorLock_Completed", true);
 		yield return CompletionFanfare.Go();

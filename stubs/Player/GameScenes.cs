@@ -65,6 +65,8 @@ public static class GameScenes
 		gui.m_titleSceneName = Title;
 		gui.guiTransitionDuration = 0.25f;
 		gui.m_profilesWidth = gui.m_newProfileWidth = gui.m_settingWidth = gui.m_inGameWidth = gui.m_bonusWidth = 400;
+		gui.m_bonusHeaderStyle = "BonusHeader";
+		gui.m_bonusParagraphStyle = "BonusParagraph";
 		gui.m_zemTitle = Image("ZemTitle");
 		gui.m_zemTrophyIcons = new Texture2D[] { Image("Trophy Bronze"), Image("Trophy Silver"), Image("Trophy Gold") };
 		gui.m_zemTrophySlots = new Texture2D[] { Image("Slot Bronze"), Image("Slot Silver"), Image("Slot Gold") };
@@ -90,6 +92,7 @@ public static class GameScenes
 
 		BuildSystems();
 		new GameObject("TitleScreenLauncher", typeof(TitleScreenLauncher));
+		new GameObject("VersionDisplay", typeof(VersionDisplay));
 	}
 
 	public static void BuildCredits()

@@ -13,6 +13,11 @@ public class Node : MonoBehaviour
 	/// </summary>
 	public bool m_titleInitOnly;
 
+	/// <summary>
+	/// The way back out of this location, which the HUD's back button does; none in a location without one.
+	/// </summary>
+	public Collider m_backHotspot;
+
 	protected void Awake()
 	{
 		// in Awake, so that every Start of the scene (hidden objects, hints) sees the new location
@@ -22,6 +27,15 @@ public class Node : MonoBehaviour
 
 			// the HUD that the title hid shows again in a location
 			GameGUIManager.Reset();
+		}
+	}
+
+	protected void Start()
+	{
+		// in Start, once the back button of the scene is awake
+		if (!m_titleInitOnly && FindObjectOfType(typeof(BackButton)) != null)
+		{
+			BackButton.BackHotspot = m_backHotspot;
 		}
 	}
 }

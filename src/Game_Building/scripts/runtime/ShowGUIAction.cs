@@ -17,11 +17,13 @@ public class ShowGUIAction : Action
 	protected override IEnumerator _StartAction()
 	{
 		GameGUIManager.Visible = m_showGUI;
+		if (m_showGUI) GameGUIManager.Interactive = true;
 		yield break;
 	}
 	
 	public override void Skip()
 	{
 		GameGUIManager.Visible = m_showGUI;
+		if (m_showGUI) GameGUIManager.Interactive = true;
 	}
 }
