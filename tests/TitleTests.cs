@@ -275,12 +275,26 @@ public class TitleTests
 		Assert.Equal("Rock_Door", StateManager.GetString("profile_currentLocation"));
 		StateManager.Unsubscribe("Hub_Main_FallDoorOpen", counter);
 		StateManager.Unsubscribe("Hub_Main_WinterDoorOpen", counter);
+
+		// a listener that sets another variable, then one that unsubscribes itself, both within one notice
+		Counter opener = new Counter();
+		opener.m_then = delegate { StateManager.Set("Hub_Main_WinterDoorOpen", false); };
+		Counter once = new Counter();
+		once.m_then = delegate { StateManager.Unsubscribe("Hub_Main_FallDoorOpen", once); };
+		Counter heard = new Counter();
+		StateManager.Subscribe("Hub_Main_WinterDoorOpen", heard);
+		StateManager.Subscribe("Hub_Main_FallDoorOpen", opener);
+		StateManager.Subscribe("Hub_Main_FallDoorOpen", once);
+		StateManager.Set("Hub_Main_FallDoorOpen", false);
+		StateManager.Set("Hub_Main_FallDoorOpen", true);
+		Assert.Equal(new int[] { 1, 2, 1 }, new int[] { heard.m_calls, opener.m_calls, once.m_calls });
 	}
 
 	class Counter : IStateListener
 	{
 		public int m_calls;
-		public void OnStateChange() { m_calls++; }
+		public System.Action m_then;
+		public void OnStateChange() { m_calls++; if (m_then != null) m_then(); }
 	}
 
 	[Fact]

@@ -181,6 +181,24 @@ public class WorldTests
 		StateManager.Set("doorOpen", false);
 		UnityHost.Step();
 		Assert.Same(closed, door.GetSpriteUV());
+
+		// deactivated and back, it catches up on what changed meanwhile
+		door.gameObject.SetActiveRecursively(false);
+		StateManager.Set("doorOpen", true);
+		door.gameObject.SetActiveRecursively(true);
+		UnityHost.Step();
+		Assert.Same(open, door.GetSpriteUV());
+
+		// a crossfade's copy of the old image goes when it ends, with its mesh and material
+		Appearance.CrossfadeTime = 0.5f;
+		StateManager.Set("doorOpen", false);
+		UnityHost.Step();
+		Assert.Same(closed, door.GetSpriteUV());
+		GameObject copy = GameObject.Find("Door Filter Mesh");
+		Mesh mesh = copy.GetComponent<MeshFilter>().mesh;
+		Material material = copy.renderer.material;
+		UnityHost.StepSeconds(1);
+		Assert.True(copy == null && mesh == null && material == null);
 		Assert.Empty(UnityHost.Errors);
 	}
 
@@ -240,6 +258,37 @@ public class WorldTests
 		UnityHost.Errors.Clear();
 
 		launcher.Prompt(true);
+		UnityHost.Step();
+		Assert.Equal(1, StateManager.GetInt("testInt"));
+		Assert.Contains("testInt\t1", SavedVars());
+		Assert.Empty(UnityHost.Errors);
+	}
+
+	[Fact]
+	public void J8_SkippingACriticalQueueHandsCriticalToTheQueueItPrompts()
+	{
+		PlayInto(delegate
+		{
+			ActionQueue reward = Queue("Reward", typeof(SetStateVarsAction));
+			Sets(reward, 0, null, "testInt", 1);
+			GameObject go = new GameObject("Talker");
+			go.AddComponent<MetaState>().m_states = new MetaStateInfo[] { State(0) };
+			OnStateLauncher launcher = go.AddComponent<OnStateLauncher>();
+			launcher.m_queues = new LaunchInfo[] { new LaunchInfo() };
+			launcher.m_queues[0].actionQueue = reward;
+
+			ActionQueue talk = Queue("Talk", typeof(WaitForSecondsAction), typeof(PromptLauncherAction));
+			((WaitForSecondsAction)talk.m_actions[0]).m_seconds = 5;
+			((PromptLauncherAction)talk.m_actions[1]).m_launcherToPrompt = launcher;
+			talk.CheckRequiresCritical();
+			talk.m_skippable = true;
+			Launcher("Talk", 0, 0, talk);
+			SkipButtonAt(400, -300);
+		});
+
+		Click(0, 0);
+		UnityHost.Step();
+		Click(400, -300);
 		UnityHost.Step();
 		Assert.Equal(1, StateManager.GetInt("testInt"));
 		Assert.Contains("testInt\t1", SavedVars());
@@ -570,6 +619,33 @@ public class WorldTests
 		Assert.False(indicator.enabled);
 		Assert.True(Screen.showCursor);
 		Assert.Empty(UnityHost.Errors);
+	}
+
+	[Fact]
+	public void J12_ALockoutQueueDeactivatedTwiceReleasesItsLockoutOnce()
+	{
+		ActionQueue first = null;
+		PlayInto(delegate
+		{
+			first = Queue("First", typeof(WaitForSecondsAction));
+			ActionQueue second = Queue("Second", typeof(WaitForSecondsAction));
+			first.m_lockout = second.m_lockout = true;
+			((WaitForSecondsAction)first.m_actions[0]).m_seconds = ((WaitForSecondsAction)second.m_actions[0]).m_seconds = 5;
+			Launcher("First", -200, 0, first);
+			Launcher("Second", 200, 0, second);
+		});
+
+		Click(-200, 0);
+		UnityHost.Step();
+		Assert.True(SkippableLockout.Active());
+		first.gameObject.SetActiveRecursively(false);
+		Assert.False(SkippableLockout.Active());
+		first.gameObject.SetActiveRecursively(true);
+		first.gameObject.SetActiveRecursively(false);
+
+		Click(200, 0);
+		UnityHost.Step();
+		Assert.True(SkippableLockout.Active());
 	}
 
 	[Fact]

@@ -422,6 +422,8 @@ public class StateManager : MonoBehaviour, IProfileData
 			return;
 		}
 
+		// a listener may set another variable: only the outermost notification applies the delayed changes
+		bool nested = m_delaySubscriptionModifications;
 		m_delaySubscriptionModifications = true;
 		if( m_listeners.ContainsKey( varName ) )
 		{
@@ -437,7 +439,11 @@ public class StateManager : MonoBehaviour, IProfileData
 				}
 			}
 		}
-		m_delaySubscriptionModifications = false;
+		m_delaySubscriptionModifications = nested;
+		if( nested )
+		{
+			return;
+		}
 
 		foreach( SubscriberInfo info in m_delayedUnsubscribers )
 		{

@@ -156,6 +156,9 @@ public class Sprite : MonoBehaviour
 	{
 		if (m_filterMesh != null)
 		{
+			// the copied mesh and material are not destroyed with their object
+			Destroy(m_filterMesh.GetComponent<MeshFilter>().mesh);
+			Destroy(m_filterMesh.renderer.material);
 			Destroy(m_filterMesh);
 			m_filterMesh = null;
 		}

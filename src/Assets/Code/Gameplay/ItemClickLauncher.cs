@@ -120,7 +120,7 @@ public class ItemClickLauncher : ItemUser
 		// Ensure I have a queue, and ensure the queue
 		// should be run in this state.
 		if(m_actionQueue == null
-			|| !m_info[GetComponent<MetaState>().State].val)
+			|| !LaunchesInState(GetComponent<MetaState>().State))
 		{
 			return ItemUsage.WrongState;
 		}

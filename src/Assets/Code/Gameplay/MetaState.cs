@@ -198,6 +198,19 @@ public class MetaState : MonoBehaviour, IStateListener
 	}
 	
 	/// <summary>
+	/// Registers again, and catches up on what changed meanwhile,
+	/// when I'm reactivated after being initialized.
+	/// </summary>
+	protected void OnEnable()
+	{
+		if(m_initialized)
+		{
+			m_initialized = false;
+			Initialize();
+		}
+	}
+	
+	/// <summary>
 	/// Clean-out all our references, in case we get deactivated in the editor.
 	/// </summary>
 	protected void OnDisable()

@@ -94,14 +94,14 @@ public class MoveToNode : MonoBehaviour, ILockoutWatcher
 		MetaState ms = GetComponent<MetaState>();
 		foreach(CustomMeshParticleEmitter particles in m_customEmitters)
 		{
-			if(ms == null || m_info[ms.State].val)
+			if(ms == null || (ms.State < m_info.Length && m_info[ms.State].val))
 			{
 				particles.m_emit = true;
 			}
 		}
 		foreach(ParticleEmitter emitter in m_emitters)
 		{
-			if(ms == null || m_info[ms.State].val)
+			if(ms == null || (ms.State < m_info.Length && m_info[ms.State].val))
 			{
 				emitter.emit = true;
 			}
@@ -130,6 +130,13 @@ public class MoveToNode : MonoBehaviour, ILockoutWatcher
 	protected void Awake()
 	{
 		RebuildParticleList();
+	}
+	
+	/// <summary>
+	/// Watches the lockout each time I'm enabled, as OnDisable stops that.
+	/// </summary>
+	protected void OnEnable()
+	{
 		SkippableLockout.RegisterWatcher(this);
 	}
 	

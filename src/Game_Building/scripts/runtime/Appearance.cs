@@ -87,7 +87,10 @@ public class Appearance :
 			m_defaultSpriteUV = null;
 		
 		RebuildParticleList();
-
+	}
+	
+	protected void OnEnable()
+	{
 		SkippableLockout.RegisterWatcher(this);
 	}
 

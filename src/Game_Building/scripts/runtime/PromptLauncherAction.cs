@@ -58,7 +58,7 @@ public class PromptLauncherAction : Action
 		{
 			if (hadCritical)
 			{
-				if (m_launcherToPrompt.ReadyActionQueue.IsCritical)
+				if (m_launcherToPrompt.ReadyActionQueue.RequiresCritical)
 					m_launcherToPrompt.ReadyActionQueue.MakeCritical();
 				else if (RemovesCritical && ProfileManager.CurrentProfile != null)
 				{

@@ -70,9 +70,9 @@ public class PopupMessageDisplay : MonoBehaviour
         //fade in continue button
         m_continueSprite.FadeToSpriteUV(m_continueSpriteUV, 0.25f);
 
-        //wait for dismissal
+        //wait for dismissal, unless cleared meanwhile
         m_dismissable = true;
-        m_dismissed = false;
+        m_dismissed = !m_showing;
 
         while (!m_dismissed)
         {

@@ -291,11 +291,13 @@ public class ActionQueue : MonoBehaviour, ISkippable
 			}
 			SkippableLockout.Subtract();
 		}
+		m_isPlaying = false;
 
 		if (m_registeredSkippable)
 		{
 			Debug.LogWarning("Skippable ActionQueue " + name + "  did not get a chance to clean up after itself");
 			SkipManager.RemoveSkippable(this);
+			m_registeredSkippable = false;
 		}
 	}
 	
