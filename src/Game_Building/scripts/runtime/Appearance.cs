@@ -54,12 +54,12 @@ public class Appearance :
 		MetaState ms = GetComponent<MetaState>();
 		foreach (CustomMeshParticleEmitter cmpe in m_customEmitters)
 		{
-			if (m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
+			if (ms.State < m_vis.Length && m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
 				cmpe.m_emit = false;
 		}
 		foreach (ParticleEmitter pe in m_emitters)
 		{
-			if (m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
+			if (ms.State < m_vis.Length && m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
 				pe.emit = false;
 		}
 	}
@@ -69,12 +69,12 @@ public class Appearance :
 		MetaState ms = GetComponent<MetaState>();
 		foreach (CustomMeshParticleEmitter cmpe in m_customEmitters)
 		{
-			if (m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
+			if (ms.State < m_vis.Length && m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
 				cmpe.m_emit = true;
 		}
 		foreach (ParticleEmitter pe in m_emitters)
 		{
-			if (m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
+			if (ms.State < m_vis.Length && m_vis[ms.State].particleState == ParticleAppearance.NONLOCKOUT)
 				pe.emit = true;
 		}
 	}
