@@ -375,6 +375,7 @@ public class SideContentTests
 	{
 		GameObject blocker = Go("WalkthroughBlocker", 0, 0, typeof(BoxCollider));
 		blocker.transform.localScale = new Vector3(Screen.width, Screen.height, 1);
+		blocker.transform.position = new Vector3(0, 0, 1); // behind the HUD's button
 		Walkthrough w = Go("WalkthroughButton", -450, -330, typeof(BoxCollider), typeof(Button3D)).AddComponent<Walkthrough>();
 		w.transform.localScale = new Vector3(80, 80, 1);
 		w.m_blocker = blocker;
@@ -453,6 +454,17 @@ public class SideContentTests
 		Assert.Null(background.GetSpriteUV());
 		Assert.True(Find("WalkthroughBlocker") == null);
 		Assert.Empty(UnityHost.Gui);
+
+		// closed by its button while a page shows, it opens again at the menu
+		Vector3 button = Find("WalkthroughButton").transform.position;
+		UnityHost.ClickWorld(button);
+		UnityHost.Step();
+		ClickGui(s_menu.areaButtonPositions[0], s_menu.areaButtonSize);
+		UnityHost.ClickWorld(button);
+		Wait(0.5f);
+		UnityHost.ClickWorld(button);
+		UnityHost.Step();
+		Assert.Equal("menu", background.GetSpriteUV().name);
 		Assert.Empty(UnityHost.Errors);
 	}
 
@@ -828,7 +840,7 @@ public class SideContentTests
 		UnityHost.SetTouches();
 		Wait(0.5f);
 		GUITexture fadar = Find("Fadar").guiTexture;
-		Assert.Same(Camera.main.targetTexture, fadar.texture);
+		Assert.True(fadar.texture != null && Camera.main.targetTexture == null);
 		Assert.InRange(fadar.color.a, 0.2f, 0.3f);
 		Wait(1);
 		Assert.True(fadar.texture == null);

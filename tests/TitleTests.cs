@@ -126,6 +126,7 @@ public class TitleTests
 		Assert.True(UnityHost.ClickButton("Play"));
 		UnityHost.StepSeconds(1);
 		Assert.True(Game.Shows("One or more profiles are corrupted. The corrupted profiles have been lost."));
+		Assert.Empty(UnityHost.Errors);
 		Assert.Empty(ProfileManager.Profiles);
 		Assert.Equal("Title", Application.loadedLevelName);
 	}

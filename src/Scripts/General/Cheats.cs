@@ -422,7 +422,7 @@ public class Cheats : MonoBehaviour
 				{
 					filtered = true;
 				}
-				else if(!tempNode.Vars.Exists(delegate(string s){return s.ToLower().Contains(m_dagVar.ToLower());}))
+				else if(m_dagVar.Length > 0 && !tempNode.Vars.Exists(delegate(string s){return s.ToLower().Contains(m_dagVar.ToLower());}))
 				{
 					filtered = true;
 				}

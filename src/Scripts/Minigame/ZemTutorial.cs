@@ -51,7 +51,7 @@ public class ZemTutorial : MonoBehaviour
 	
 	IEnumerator InflateBucketPlacard(){
 		yield return new WaitForSeconds(1.5f);
-		if (!bucketTutorialDisplayed)
+		if (ZemManager.instance.GameState != ZemGameState.SelectBucket)
 			yield break;
 		bucketPlacard.active = true;
 		float cur = 0f, max = .5f;

@@ -70,6 +70,7 @@ public class Butterfly : MonoBehaviour {
 		m_sizeT = Random.value;
 		m_hasOldPath = false;
 		GeneratePath();
+		m_pathProgress = 0f;
 	}
 	
 	/// Update position each frame, animate sprite, and decide when to stop being visible and start back up.

@@ -364,7 +364,7 @@ public class SystemGUI : MonoBehaviour
         PerformResolutionCheck();
         
         // test for necessity of intro dialogs
-        if (ProfileManager.Profiles.Length == 0  && CurrentMode != SystemGUIMode.CORRUPTPROFILE)
+        if (ProfileManager.Profiles.Length == 0  && CurrentMode != SystemGUIMode.CORRUPTPROFILE && CurrentMode != SystemGUIMode.MAKENEW)
         {
             OpenMakeNewDialog();
         }
@@ -394,7 +394,7 @@ public class SystemGUI : MonoBehaviour
         if (!s_zemCached)
         {
             m_zemScores = ZemFinale.ReadHighScoresFile();
-            m_profileHighScore = ZemFinale.UserHighScore(ProfileToLoad.Name);
+            m_profileHighScore = ProfileToLoad != null ? ZemFinale.UserHighScore(ProfileToLoad.Name) : -1;
             s_zemCached = true;
         }
         

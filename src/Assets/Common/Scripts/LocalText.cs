@@ -68,7 +68,7 @@ public class LocalText : MonoBehaviour
 		// Fill the dictionary
 		for (int i = 0; i < keys.Length && i < localizedText.Length; i++)
 		{
-			if (!m_dictionary.ContainsKey(keys[i]))
+			if (!m_dictionary.ContainsKey(keys[i].InterpretEscapeStrings()))
 			{
 				// Add the key and value
 				m_dictionary.Add(keys[i].InterpretEscapeStrings(), localizedText[i].InterpretEscapeStrings());

@@ -76,6 +76,6 @@ public class UVScroller : MonoBehaviour
 		// because it creates a lingering pop of the good old inverted texture coordinate system.
 		m_bgOffset.x = m_bgOffset.x % 1.0f;
 		m_bgOffset.y = m_bgOffset.y % 1.0f;
-		material.SetTextureOffset("_MainTex", offset);
+		material.SetTextureOffset("_MainTex", m_bgOffset);
 	}
 }

@@ -35,6 +35,7 @@ public class Walkthrough : MonoBehaviour
 				StartCoroutine(WaitAndDisableBlocker());
 				m_walkthroughMenu = null;
 				m_currentWalkthroughPage = null;
+				m_currentPage = m_firstPage - 1;
 				Resources.UnloadUnusedAssets();
 			}
 		}

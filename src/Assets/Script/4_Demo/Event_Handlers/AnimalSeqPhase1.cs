@@ -49,6 +49,11 @@ public class AnimalSeqPhase1 : MonoBehaviour
 			yield return 1;
 				
 			time += Time.deltaTime;
-		}		
+		}
+		
+		m_thaumFullSprite.m_topBorder = 1.0f;
+		m_thaumEmptySprite.m_bottomBorder = 0.0f;
+		m_thaumFullSprite.SyncWithAtlas();
+		m_thaumEmptySprite.SyncWithAtlas();
 	}
 }

@@ -21,6 +21,7 @@ public class Fadar : MonoBehaviour {
     
     Camera.main.targetTexture = texture;
     Camera.main.Render();
+    Camera.main.targetTexture = null;
     guiTexture.texture = texture;
 
     for (float t = 1.0f; t > 0.0f; t -= Time.deltaTime) {
