@@ -95,7 +95,7 @@ public class HexCircuitPuzzlePiece : MonoBehaviour
     {
         if (!m_fixed)
         {
-            m_rotation = UnityEngine.Random.Range(0, 5);
+            m_rotation = UnityEngine.Random.Range(0, 6);
             transform.localRotation = Quaternion.Euler(0f, 0f, 60*m_rotation);
         }
     }

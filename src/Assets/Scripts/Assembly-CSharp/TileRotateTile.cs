@@ -59,7 +59,10 @@ public class TileRotateTile : MonoBehaviour
 	{
 		m_animating = true;
 		
-		Owner.MakeSound();
+		if (Owner != null)
+		{
+			Owner.MakeSound();
+		}
 		
 		float initialRot = transform.eulerAngles.z;
 		

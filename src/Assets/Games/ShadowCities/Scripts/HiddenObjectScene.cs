@@ -298,7 +298,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 		
 		// Fly away
 		float startTime = Time.time;		
-		Vector3 startPosition = ho.transform.position;
+		Vector3 startPosition = ho.transform.localPosition;
 		
 		while (Time.time < startTime + FlyAwayTime)
 		{
@@ -368,7 +368,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 	{
 		for (int i = 0; i < m_chosenObjects.Length; i++)
 		{
-			if (m_chosenObjects[i].gameObject.active)
+			if (m_chosenObjects[i].gameObject.active && m_chosenObjects[i].gameObject.layer != Layer.GetIgnore(m_chosenObjects[i].gameObject))
 			{
 				StartCoroutine(_GetObject(m_chosenObjects[i]));
 			}
