@@ -151,7 +151,11 @@ public class AdventureTests
 		InventoryDisplay d = null;
 		Play("Hub_Workshop", () =>
 		{
-			d = Tray(screwdriver);
+			var gold = Item("Gold seahorse", "Item_SeahorseGold", "Hub_Main_GotSeahorseGold");
+			d = Tray(screwdriver, Item("Green seahorse", "Item_SeahorseGreen", "Hub_Main_GotSeahorseGreen"), gold);
+			var pickGold = Queue("PickupGold", null, typeof(GetItemAction));
+			Set(pickGold.m_actions[1], "m_item", gold, "m_stateVar", "Hub_Main_GotSeahorseGold",
+				"m_sprite", Thing("Shelf", -200, -100, "Hub_Main_GotSeahorseGold", pickGold).GetComponent<Sprite>());
 			var pickup = Queue("Pickup", null, typeof(GetItemAction));
 			Set(pickup.m_actions[1], "m_item", screwdriver, "m_stateVar", "gotScrewdriver",
 				"m_sprite", Thing("Toolbox", -200, 100, "gotScrewdriver", pickup).GetComponent<Sprite>());
@@ -160,6 +164,9 @@ public class AdventureTests
 		});
 		Sprite slot = d.m_itemGraphicSlots[0], count = d.m_itemCountSlots[0];
 		Assert.Equal(-400f, At("InventoryTab").y, 1);
+		var doorUser = Go("Door").GetComponent<ItemClickLauncher>();
+		doorUser.enabled = false;
+		doorUser.enabled = true;
 
 		// the toolbox gives a screwdriver, flying to the first slot; a second one shows "x2"
 		ClickAt("Toolbox");
@@ -187,6 +194,13 @@ public class AdventureTests
 		Assert.True(Var("doorOpen"));
 		Assert.Same(screwdriver.m_icon, slot.GetSpriteUV());
 		Assert.Null(count.GetSpriteUV());
+		Assert.Equal(-400f, At("InventoryTab").y, 1);
+
+		// a third kind of item has no slot to fly to: it is taken all the same and the tray goes down again
+		SetTrue("Hub_Main_GotSeahorseGreen");
+		ClickAt("Shelf");
+		Wait(3);
+		Assert.True(Var("Hub_Main_GotSeahorseGold"));
 		Assert.Equal(-400f, At("InventoryTab").y, 1);
 		Assert.Empty(Errors);
 	}
@@ -572,8 +586,16 @@ public class AdventureTests
 	{
 		Play("Hub_Study", () => { }, null, () => BookHud());
 		SetTrue("Hub_AssemblyMG_BookFixed");
+		// a place not on the map has no marker; back in the study it is marked again
+		StateManager.Set("profile_currentLocation", "Ascent_NewGame");
 		ClickBookButton();
 		ClickTab(BookTab.MAP);
+		GameObject here = Find<MapLocator>().m_indicator.gameObject;
+		Assert.False(here.active);
+		ClickTab(BookTab.JOURNAL);
+		StateManager.Set("profile_currentLocation", "Hub_Study");
+		ClickTab(BookTab.MAP);
+		Assert.True(here.active);
 		Assert.Equal(new Vector3(-100, -50, -0.3f), At("YouAreHere"));
 		Assert.Null(Shown("RockSprite"));
 		Assert.Equal(2, Go("RockArea").layer);

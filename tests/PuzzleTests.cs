@@ -249,6 +249,8 @@ public class PuzzleTests
 
 		Drag(plug0, new Vector3(150, 150));
 		Assert.Equal(2, StateManager.GetInt("Hub_WireMG_plug_0"));
+		wires.enabled = false;
+		wires.enabled = true;
 		Drag(plug0, new Vector3(-140, 145));
 		Assert.Equal(1, StateManager.GetInt("Hub_WireMG_plug_0"));
 		Assert.False(Var("Hub_WireMG_Completed") || light.enabled);
@@ -804,5 +806,14 @@ public class PuzzleTests
 		UnityHost.StepSeconds(3);
 		Assert.True(Var("Castle_HeadgearMG_GotCrown"));
 		AssertDone(headgear, "Castle_HeadgearMG_Completed");
+
+		// the tiles are shuffled evenly: over many starts the first is set right as often as the last
+		int[] right = new int[4];
+		for (int run = 0; run < 1000; run++)
+		{
+			headgear.SendMessage("Start");
+			for (int i = 0; i < 4; i++) right[i] += headgear.m_tiles[i].Correct ? 1 : 0;
+		}
+		Assert.InRange(right[0] - right[3], -60, 60);
 	}
 }

@@ -687,15 +687,15 @@ public class SideContentTests
 		Wait(3);
 		Assert.Empty(UnityHost.PlayedAnimations);
 
-		// each wrong portal plays Pandora's next taunt
-		foreach (string taunt in new[] { "Wrong door, little sister.", "Lost again, Anna?" })
+		// each wrong portal plays Pandora's next taunt, then they come round again
+		foreach (string taunt in new[] { "Wrong door, little sister.", "Lost again, Anna?", "Wrong door, little sister." })
 		{
 			Find("WrongPortal").GetComponent<ActionQueue>().StartActionQueue();
 			Wait(0.5f);
 			Shown("Label: " + taunt);
 			Wait(1);
 		}
-		Assert.Equal(2, StateManager.GetInt("Portals_PandoraTauntCount"));
+		Assert.Equal(3, StateManager.GetInt("Portals_PandoraTauntCount"));
 
 		// the end-game scene resets the book: hidden, no challenge
 		Book.CurrentChallenge = ChallengeGraph.Root;

@@ -293,7 +293,10 @@ public class WorldTests
 		UnityHost.StepSeconds(1);
 		Assert.True(shown.renderer.material.color.a < 0.01f);
 
-		// the node's condition comes true while in it: the badge animates in
+		// the node's condition comes true while in it: the badge animates in, also after its check was off a while
+		NodeComplete complete = GameObject.Find("Node").GetComponent<NodeComplete>();
+		complete.enabled = false;
+		complete.enabled = true;
 		StateManager.Set("doorOpen", true);
 		Assert.True(badgeIn.enabled);
 

@@ -25,6 +25,7 @@ public class MapLocator : MonoBehaviour
 		if (location)
 		{
 			m_indicator.position = location.transform.position;
+			m_indicator.gameObject.active = true;
 		}
 		else
 		{

@@ -6,13 +6,25 @@ public class NodeComplete : MonoBehaviour, IStateListener
 	public StateBool[] m_bools = new StateBool[0];
 	public StateInt[] m_ints = new StateInt[0];
 	
+	protected bool m_started;
+	
 	public void OnStateChange()
 	{
 		CheckStatus(true);
 	}
 	
+	protected void OnEnable()
+	{
+		// enabled again: subscribe again and show the status now
+		if (m_started)
+		{
+			Start();
+		}
+	}
+	
 	protected void Start()
 	{
+		m_started = true;
 		foreach (StateBool boo in m_bools)
 		{
 			StateManager.Subscribe(boo.VarName, this);

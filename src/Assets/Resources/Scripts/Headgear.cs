@@ -46,7 +46,12 @@ public class Headgear : Puzzle
         float flipRemainder = 0f;
         HeadgearTile[] shuffledTiles = new HeadgearTile[m_tiles.Length];
         Array.Copy(m_tiles, shuffledTiles, m_tiles.Length);
-        Array.Sort(shuffledTiles, RandomOrder);
+        float[] order = new float[m_tiles.Length];
+        for (int i = 0; i < order.Length; i++)
+        {
+            order[i] = UnityEngine.Random.value;
+        }
+        Array.Sort(order, shuffledTiles);
         for (int i = 0; i < m_tiles.Length; i++)
         {
             HeadgearTile tile = shuffledTiles[i];
@@ -61,10 +66,5 @@ public class Headgear : Puzzle
                 tile.Correct = false;
             }
         }
-    }
-
-    private static int RandomOrder(HeadgearTile x, HeadgearTile y)
-    {
-        return UnityEngine.Random.value > 0.5 ? 1 : -1;
     }
 }

@@ -139,7 +139,7 @@ public class Puzzle : MonoBehaviour, IHintUser, ISkippable
 		}
 	}
 	
-	protected void OnEnable()
+	protected virtual void OnEnable()
 	{
 		if (m_active)
 		{

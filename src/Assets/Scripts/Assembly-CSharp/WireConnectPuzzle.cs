@@ -104,8 +104,9 @@ public class WireConnectPuzzle : Puzzle
 		}
 	}
 	
-	protected void Start()
+	protected override void OnEnable()
 	{
+		base.OnEnable();
 		// Ensure we're working with only one instance of the class at a time.
 		if (m_instance)
 		{
@@ -115,7 +116,10 @@ public class WireConnectPuzzle : Puzzle
 		{
 			m_instance = this;
 		}
-
+	}
+	
+	protected void Start()
+	{
         // Restore P-S association where applicable.
         for (int i = 0; i < m_plugs.Length; i++)
         {
@@ -133,7 +137,10 @@ public class WireConnectPuzzle : Puzzle
 	protected override void OnDisable()
 	{
 		base.OnDisable();
-		m_instance = null;
+		if (m_instance == this)
+		{
+			m_instance = null;
+		}
 	}
 	
 	protected void _TryConnect(WireConnectPlug plug)

@@ -282,8 +282,10 @@ public class InventoryDisplay : MonoBehaviour, IProfileDependent, IStateListener
 		Vector3 endScale = new Vector3(item.m_icon.size.x/spriteUV.size.x, item.m_icon.size.y/spriteUV.size.y, 1);
 		RebuildDisplay();
 		Vector3 start = acquisitionActor.transform.position;
-		start.z = m_animatingItemTarget[item].z;
-		float distance = (start - m_animatingItemTarget[item]).magnitude;
+		Vector3 target;
+		m_animatingItemTarget.TryGetValue(item, out target); // none while the item has no slot shown
+		start.z = target.z;
+		float distance = (start - target).magnitude;
 		float duration = distance / m_attractRate;
 		
 		for ( float t = 0.0f; t < duration; t += Time.deltaTime ) {

@@ -23,7 +23,7 @@ public class PandoraTauntManager : MonoBehaviour
 	protected void _PlayNextTaunt()
 	{
 		int current = StateManager.GetInt(m_stateVar);
-		Subtitles.PlaySubtitle( m_taunts[current] );
+		Subtitles.PlaySubtitle( m_taunts[current % m_taunts.Length] );
 		StateManager.Set (m_stateVar, current + 1);
 	}
 }
