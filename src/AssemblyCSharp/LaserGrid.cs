@@ -39,8 +39,9 @@ public class LaserGrid : Puzzle
 		}
 	}
 
-	protected void Awake()
+	protected override void OnEnable()
 	{
+		base.OnEnable();
 		m_instance = this;
 	}
 

@@ -107,12 +107,8 @@ public class WireConnectPuzzle : Puzzle
 	protected override void OnEnable()
 	{
 		base.OnEnable();
-		// Ensure we're working with only one instance of the class at a time.
-		if (m_instance)
-		{
-			Debug.LogError("More than one instance of WireConnectPuzzle");
-		}
-		else
+		// claim the instance when enabled, and again after a disable
+		if (!m_instance)
 		{
 			m_instance = this;
 		}
@@ -120,6 +116,16 @@ public class WireConnectPuzzle : Puzzle
 	
 	protected void Start()
 	{
+		// Ensure we're working with only one instance of the class at a time.
+		if (m_instance && m_instance != this)
+		{
+			Debug.LogError("More than one instance of WireConnectPuzzle");
+		}
+		else
+		{
+			m_instance = this;
+		}
+
         // Restore P-S association where applicable.
         for (int i = 0; i < m_plugs.Length; i++)
         {
