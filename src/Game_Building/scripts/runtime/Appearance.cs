@@ -89,6 +89,9 @@ public class Appearance :
 		RebuildParticleList();
 	}
 	
+	/// <summary>
+	/// Watches the lockout each time I'm enabled, as OnDisable stops that.
+	/// </summary>
 	protected void OnEnable()
 	{
 		SkippableLockout.RegisterWatcher(this);
