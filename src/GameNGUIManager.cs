@@ -11,7 +11,7 @@ public class GameGUIItem : MonoBehaviour
 		if( textItem )
 			textItem.Visible = GameGUIManager.Visible;
 		
-		gameObject.layer = GameGUIManager.Interactive ? 0 : 2;
+		gameObject.layer = GameGUIManager.Interactive ? Layer.Default : Layer.IgnoreRaycast;
 	}
 }
 

@@ -10,11 +10,11 @@ public class MapArea : MonoBehaviour
 	{
 		if (!m_linkedSprite || m_linkedSprite.Visible)
 		{
-			Layer.SetLayerRecursive(gameObject, 0);
+			Layer.SetLayerRecursive(gameObject, Layer.Default);
 		}
 		else
 		{
-			Layer.SetLayerRecursive(gameObject, 2);
+			Layer.SetLayerRecursive(gameObject, Layer.IgnoreRaycast);
 		}
 	}
 	

@@ -40,7 +40,7 @@ public class SkipButton : MonoBehaviour
 	
 	protected void InstanceShow()
 	{
-		Layer.SetLayerRecursive(gameObject, 0);
+		Layer.SetLayerRecursive(gameObject, Layer.Default);
 
 		m_enabled = true;
 		Sprite sprite = GetComponent<Sprite>();
@@ -57,7 +57,7 @@ public class SkipButton : MonoBehaviour
 	
 	protected void InstanceHide()
 	{
-		Layer.SetLayerRecursive(gameObject, 2);
+		Layer.SetLayerRecursive(gameObject, Layer.IgnoreRaycast);
 		
 		m_enabled = false;
 		Sprite sprite = GetComponent<Sprite>();

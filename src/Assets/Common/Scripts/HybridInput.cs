@@ -97,11 +97,11 @@ public class HybridInput : MonoBehaviour
 	{	
 		if (Zoomup.Current)
 		{
-			m_layerMask = Layer.Mask(0, 8);
+			m_layerMask = Layer.Mask(Layer.Default, Layer.ZoomupOpen);
 		}
 		else
 		{
-			m_layerMask = Layer.Mask(0);
+			m_layerMask = Layer.Mask(Layer.Default);
 		}
 
 		RecentInput.RemoveAll(info => Time.time - info.time > 15f);
