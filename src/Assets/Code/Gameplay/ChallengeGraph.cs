@@ -143,8 +143,7 @@ public class ChallengeGraph
 								}
 								else
 								{
-									StateInt stateInt = new StateInt(fields[1], value);
-									parsing.AddCompleter(stateInt);
+									parsing.AddCompleter(new StateInt(fields[1], value));
 								}
 							}
 							else

@@ -70,7 +70,7 @@ public class HiddenObjectScene : MonoBehaviour, IHintUser
 
 	public static bool InHiddenObjectScene()	
 	{
-		return (bool)m_instance;
+		return m_instance;
 	}
 	
 	/// <summary>
