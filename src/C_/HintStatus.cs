@@ -85,9 +85,9 @@ public class HintStatus : MonoBehaviour, IProfileDependent
     
     public static void PressedHintButton()
     {
-        bool doThing = (Puzzle.m_activePuzzle && Puzzle.m_activePuzzle.GetHintFillFactor() == 1);
+        bool puzzleHintReady = (Puzzle.m_activePuzzle && Puzzle.m_activePuzzle.GetHintFillFactor() == 1);
         
-        if (Fullness == 1 || doThing)
+        if (Fullness == 1 || puzzleHintReady)
         {
             if (RegisteredHintUser as MonoBehaviour)
             {

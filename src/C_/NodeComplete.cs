@@ -25,14 +25,14 @@ public class NodeComplete : MonoBehaviour, IStateListener
 	protected void Start()
 	{
 		m_started = true;
-		foreach (StateBool boo in m_bools)
+		foreach (StateBool stateBool in m_bools)
 		{
-			StateManager.Subscribe(boo.VarName, this);
+			StateManager.Subscribe(stateBool.VarName, this);
 		}
 
-		foreach (StateInt nah in m_ints)
+		foreach (StateInt stateInt in m_ints)
 		{
-			StateManager.Subscribe(nah.VarName, this);
+			StateManager.Subscribe(stateInt.VarName, this);
 		}
 		
 		if (!GetComponent<Node>().m_titleInitOnly)
@@ -49,14 +49,14 @@ public class NodeComplete : MonoBehaviour, IStateListener
 	
 	protected void OnDisable()
 	{
-		foreach (StateBool boo in m_bools)
+		foreach (StateBool stateBool in m_bools)
 		{
-			StateManager.Unsubscribe(boo.VarName, this);
+			StateManager.Unsubscribe(stateBool.VarName, this);
 		}
 
-		foreach (StateInt nah in m_ints)
+		foreach (StateInt stateInt in m_ints)
 		{
-			StateManager.Unsubscribe(nah.VarName, this);
+			StateManager.Unsubscribe(stateInt.VarName, this);
 		}
 	}
 	

@@ -131,11 +131,11 @@ public class ClickLauncher : MonoBehaviour
 	/// </param>
 	public void OnInputUp(Vector2 point)
 	{
-		ActionQueue ActionQueue = m_queues[GetComponent<MetaState>().State].actionQueue;
-		if(ActionQueue != null)
+		ActionQueue actionQueue = m_queues[GetComponent<MetaState>().State].actionQueue;
+		if(actionQueue != null)
 		{
-			ActionQueue.MakeCritical();
-			ActionQueue.StartActionQueue();
+			actionQueue.MakeCritical();
+			actionQueue.StartActionQueue();
 		}
 	}
 }
