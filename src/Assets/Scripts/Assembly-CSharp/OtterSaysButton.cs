@@ -16,8 +16,7 @@ public class OtterSaysButton : MonoBehaviour
 	private void Awake()
 	{
 		// Turn off input using layers.
-		// Layer 2 = ignore.
-		gameObject.layer = 2;
+		gameObject.layer = Layer.IgnoreRaycast;
 	}
 	
 	/// <summary>
@@ -25,8 +24,7 @@ public class OtterSaysButton : MonoBehaviour
 	/// </summary>
     public void TurnOn()
     {
-		// Layer 0 = default.
-		gameObject.layer = 0;
+		gameObject.layer = Layer.Default;
     }
 
     public void OnInputUp()

@@ -545,7 +545,7 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
 		{
 			if ( StateManager.GetBool( "Book_Lock_Removed" ) )
 			{
-				m_journalLockSprite.gameObject.layer = 2; // Ignore Raycasts
+				m_journalLockSprite.gameObject.layer = Layer.IgnoreRaycast;
 				m_journalLockSprite.SetSpriteUV( null );
 			}
 			else
@@ -554,20 +554,20 @@ public class Book : MonoBehaviour, IStateListener, IProfileData
 				// Turn off the lock if the book is fixed.
 				m_journalLockParticleEmitter.Emit();
 				m_journalLockSprite.FadeToSpriteUV( null, 1f);
-				m_journalLockSprite.gameObject.layer = 2; // Ignore Raycasts
+				m_journalLockSprite.gameObject.layer = Layer.IgnoreRaycast;
 				StateManager.Set( "Book_Lock_Removed", true );
 			}
 		}
 		else if( s_currentPage == 1 )
 		{
 			// Turn on the lock if the page to be shown is number 1 and the book is not fixed
-			m_journalLockSprite.gameObject.layer = 0; // Default
+			m_journalLockSprite.gameObject.layer = Layer.Default;
 			m_journalLockSprite.SetSpriteUV( m_journalLockSpriteUV );
 		}
 		// Turn off the lock if the page to be shown is NOT number 1 
 		else
 		{
-			m_journalLockSprite.gameObject.layer = 2; // Ignore Raycasts
+			m_journalLockSprite.gameObject.layer = Layer.IgnoreRaycast;
 			m_journalLockSprite.SetSpriteUV( null );
 		}
 		

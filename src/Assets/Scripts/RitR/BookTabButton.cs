@@ -48,11 +48,11 @@ public class BookTabButton : GameGUIItem
 		if (!Book.BookIsFixed)
 		{
 			renderer.enabled = false;
-			gameObject.layer = 2; //Ignore RayCasts
+			gameObject.layer = Layer.IgnoreRaycast;
 		}
 		else {
 		    renderer.enabled = true;
-			gameObject.layer = 0; //Default
+			gameObject.layer = Layer.Default;
 		}
 			
 	}

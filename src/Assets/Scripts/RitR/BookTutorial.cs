@@ -43,10 +43,10 @@ public class BookTutorial : MonoBehaviour
 		if( m_stateIndex < m_states.Length )
 		{
 			BookTutorialState state = m_states[ m_stateIndex ];
-			Layer.SetLayerRecursive( m_blocker.gameObject, 0 );
+			Layer.SetLayerRecursive( m_blocker.gameObject, Layer.Default );
 			
 			m_button.transform.localPosition = state.m_buttonLocation;
-			Layer.SetLayerRecursive( m_button.gameObject, 2 );
+			Layer.SetLayerRecursive( m_button.gameObject, Layer.IgnoreRaycast );
 			
 			Book.CurrentTab = state.m_bookTab;
 			
@@ -60,13 +60,13 @@ public class BookTutorial : MonoBehaviour
 				yield return btp.Show();
 			}
 			
-			Layer.SetLayerRecursive( m_button.gameObject, 0 );
+			Layer.SetLayerRecursive( m_button.gameObject, Layer.Default );
 		}
 		else
 		{
 			Book.Open = false;
-			Layer.SetLayerRecursive( m_blocker.gameObject, 2 );
-			Layer.SetLayerRecursive( m_button.gameObject, 2 );
+			Layer.SetLayerRecursive( m_blocker.gameObject, Layer.IgnoreRaycast );
+			Layer.SetLayerRecursive( m_button.gameObject, Layer.IgnoreRaycast );
 			foreach( BookTutorialPane btp in m_panes )
 			{
 				btp.Hide();

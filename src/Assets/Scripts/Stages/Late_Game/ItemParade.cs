@@ -103,14 +103,14 @@ public class ItemParade : MonoBehaviour
 			collectScript.m_sprite = itemSprite;
 			collectScript.m_stateVariable = m_items[i].m_stateVariable;
 			// size the collider around the item
-			itemSprite.gameObject.layer = 2;
+			itemSprite.gameObject.layer = Layer.IgnoreRaycast;
 			BoxCollider itemCollider = itemSprite.GetComponent<BoxCollider>();
 			itemCollider.size = new Vector3(itemSprite.m_spriteUV.size.x, itemSprite.m_spriteUV.size.y, 0);
 			itemSprite.animation.Play();
 			AudioManager.PlaySFX(m_appearSFX[m_currentSFX++ % m_appearSFX.Length]);
 			// wait for the bounce-in to end
 			yield return new WaitForSeconds (itemSprite.animation.clip.length);
-			itemSprite.gameObject.layer = 0;
+			itemSprite.gameObject.layer = Layer.Default;
 		}
 		// wait a moment after the last item
 		yield return new WaitForSeconds (m_initialAutoCollectDelay);
