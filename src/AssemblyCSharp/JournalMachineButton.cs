@@ -8,7 +8,7 @@ public class JournalMachineButton : MonoBehaviour
 
 	private void OnInputDown()
 	{
-		if (GetComponent<MetaState>().State == 1)
+		if (GetComponent<MetaState>().State == MetaStateIndex.Start)
 		{
 			m_machine.SwitchToPage(m_index + 1);
 		}

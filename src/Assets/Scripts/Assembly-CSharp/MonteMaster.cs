@@ -32,7 +32,7 @@ public class MonteMaster : Puzzle
 	
 	public void OnMetaStateChange()
 	{
-		if (GetComponent<MetaState>().State == 1)
+		if (GetComponent<MetaState>().State == MetaStateIndex.Start)
 		{
 			StartCoroutine(StartGame());
 		}

@@ -50,7 +50,7 @@ public class OtterSaysPuzzle : Puzzle
     /// </summary>
     protected void CheckActivation(MetaState meta)
     {
-        if (meta.State == 1)
+        if (meta.State == MetaStateIndex.Start)
         {
             Active = true;
             for (int i = 0; i < m_buttons.Length; i++)

@@ -22,7 +22,7 @@ public class SocketCanister : MonoBehaviour
 	public SocketMaster Owner   { get; set; }
 	public bool Placed
 	{
-		get { return GetComponent<MetaState>() && GetComponent<MetaState>().State == 1; }
+		get { return GetComponent<MetaState>() && GetComponent<MetaState>().State == MetaStateIndex.Start; }
 	}
 	public bool Engaged     { get; set; }
 	

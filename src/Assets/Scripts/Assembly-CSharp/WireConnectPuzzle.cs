@@ -97,7 +97,7 @@ public class WireConnectPuzzle : Puzzle
 	protected void OnMetaStateChange(MetaState meta)
 	{
 		// Switch into open state.
-		if (meta.State == 1)
+		if (meta.State == MetaStateIndex.Start)
 		{
 			Active = true;
 			m_blocker.gameObject.layer = Layer.GetIgnore( m_blocker.gameObject );
