@@ -63,7 +63,7 @@ public class JournalMachine : MonoBehaviour
 
 	public void Scroll(int direction)
 	{
-		m_scrollPosition += new Vector2(0f, (float)direction * m_scrollrate * Time.deltaTime);
+		m_scrollPosition += new Vector2(0f, direction * m_scrollrate * Time.deltaTime);
 		m_scrollPosition.y = Mathf.Max(0f, m_scrollPosition.y);
 	}
 }

@@ -97,12 +97,12 @@ public class LaserGridLevel : MonoBehaviour
 		{
 			Vector3 destination = Pieces[i].transform.position;
 			Pieces[i].transform.position = source;
-			Pieces[i].Fly(destination, 720f, 1f, (float)i * 0.15f, true, false);
+			Pieces[i].Fly(destination, 720f, 1f, i * 0.15f, true, false);
 		}
 		int final = Pieces.Length - 1;
 		Vector3 finalDestination = Pieces[final].transform.position;
 		Pieces[final].transform.position = source;
-		yield return Pieces[final].Fly(finalDestination, 720f, 1f, (float)final * 0.15f, true, false);
+		yield return Pieces[final].Fly(finalDestination, 720f, 1f, final * 0.15f, true, false);
 	}
 
 	public Coroutine AnimatedCleanup(Vector3 destination)
@@ -114,10 +114,10 @@ public class LaserGridLevel : MonoBehaviour
 	{
 		for (int i = 0; i < Pieces.Length - 1; i++)
 		{
-			Pieces[i].Fly(destination, 720f, 1f, (float)i * 0.15f, false, true);
+			Pieces[i].Fly(destination, 720f, 1f, i * 0.15f, false, true);
 		}
 		int final = Pieces.Length - 1;
-		yield return Pieces[final].Fly(destination, 720f, 1f, (float)final * 0.15f, false, true);
+		yield return Pieces[final].Fly(destination, 720f, 1f, final * 0.15f, false, true);
 	}
 
 	protected void Awake()
@@ -183,7 +183,7 @@ public class LaserGridLevel : MonoBehaviour
 		}
 		else
 		{
-			laser.Span(emitter.transform.position, base.transform.TransformPoint(new Vector3(((float)gridX + 0.5f) * m_cellSize, ((float)gridY + 0.5f) * m_cellSize, 0f)));
+			laser.Span(emitter.transform.position, base.transform.TransformPoint(new Vector3((gridX + 0.5f) * m_cellSize, (gridY + 0.5f) * m_cellSize, 0f)));
 		}
 	}
 
@@ -195,7 +195,7 @@ public class LaserGridLevel : MonoBehaviour
 	[ContextMenu("Arrange Pieces")]
 	protected void ArrangePieces()
 	{
-		m_cellSize = m_oppositeCorner.transform.localPosition.x / (float)m_cellsX;
+		m_cellSize = m_oppositeCorner.transform.localPosition.x / m_cellsX;
 		LaserGridPiece[] pieces = GetComponentsInChildren<LaserGridPiece>();
 		foreach (LaserGridPiece piece in pieces)
 		{
@@ -204,7 +204,7 @@ public class LaserGridLevel : MonoBehaviour
 			int cellY = Mathf.FloorToInt(localPosition.y / m_cellSize);
 			piece.m_gridX = cellX;
 			piece.m_gridY = cellY;
-			piece.transform.localPosition = new Vector3(((float)cellX + 0.5f) * m_cellSize, ((float)cellY + 0.5f) * m_cellSize, localPosition.z);
+			piece.transform.localPosition = new Vector3((cellX + 0.5f) * m_cellSize, (cellY + 0.5f) * m_cellSize, localPosition.z);
 		}
 	}
 }

@@ -212,7 +212,7 @@ public class Bucket : MonoBehaviour
 		{
 			center += baseGemPositions[i];
 		}
-		center /= (float)gemCount;
+		center /= gemCount;
 		Vector3 depthOffset = -Vector3.forward * 2f;
 		return transform.position + depthOffset + baseGemPositions[index] - center;
 	}
@@ -225,7 +225,7 @@ public class Bucket : MonoBehaviour
 		{
 			center += baseGemPositions[i];
 		}
-		center /= (float)count;
+		center /= count;
 		Vector3 depthOffset = -Vector3.forward * 2f;
 		for (int i = 0; i < count; i++)
 		{

@@ -67,7 +67,7 @@ public class Number3D : MonoBehaviour
 		for (int i = 0; i < _plackards.Count; i++)
 		{
 			_plackards[i].transform.localScale = new Vector3(digitWidth, digitHeight, 1f);
-			_plackards[i].transform.localPosition = start + step * (float)i;
+			_plackards[i].transform.localPosition = start + step * i;
 		}
 	}
 
