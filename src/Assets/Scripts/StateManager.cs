@@ -23,14 +23,14 @@ public class StateManager : MonoBehaviour, IProfileData
 	static List<SubscriberInfo> m_delayedSubscribers;
 	static List<SubscriberInfo> m_delayedUnsubscribers;
 
-	static StateVarHierarchyNode m_heirarchyRoot;
+	static StateVarHierarchyNode m_hierarchyRoot;
 
 	static bool m_batchNotifications;
 	static HashSet<IStateListener> m_batchedListeners;
 
 	public static bool Loaded { get; private set; }
 
-	public static StateVarHierarchyNode Root { get { return m_heirarchyRoot; } }
+	public static StateVarHierarchyNode Root { get { return m_hierarchyRoot; } }
 
 	#region Interface
 
@@ -122,20 +122,20 @@ public class StateManager : MonoBehaviour, IProfileData
 	{
 		StartBatching();
 
-		List<string> newKeys = new List<string>( m_bools.Keys );
-		foreach( string key in newKeys )
+		List<string> boolKeys = new List<string>( m_bools.Keys );
+		foreach( string key in boolKeys )
 		{
 			Set( key, false );
 		}
 
-		List<string> newKeys2 = new List<string>( m_ints.Keys );
-		foreach( string key in newKeys2 )
+		List<string> intKeys = new List<string>( m_ints.Keys );
+		foreach( string key in intKeys )
 		{
 			Set( key, 0 );
 		}
 
-		List<string> newKeys3 = new List<string>( m_strings.Keys );
-		foreach( string key in newKeys3 )
+		List<string> stringKeys = new List<string>( m_strings.Keys );
+		foreach( string key in stringKeys )
 		{
 			Set( key, string.Empty );
 		}
@@ -458,26 +458,26 @@ public class StateManager : MonoBehaviour, IProfileData
 		m_delayedSubscribers.Clear();
 	}
 
-	private static void BuildHeirarchy()
+	private static void BuildHierarchy()
 	{
-		if( m_heirarchyRoot != null )
+		if( m_hierarchyRoot != null )
 		{
-			m_heirarchyRoot.Invalidate();
+			m_hierarchyRoot.Invalidate();
 		}
 
-		m_heirarchyRoot = new StateVarHierarchyNode( "State Variables", string.Empty );
+		m_hierarchyRoot = new StateVarHierarchyNode( "State Variables", string.Empty );
 
 		foreach( string k in m_bools.Keys )
 		{
-			m_heirarchyRoot.Add( k );
+			m_hierarchyRoot.Add( k );
 		}
 		foreach( string k in m_ints.Keys )
 		{
-			m_heirarchyRoot.Add( k );
+			m_hierarchyRoot.Add( k );
 		}
 		foreach( string k in m_strings.Keys )
 		{
-			m_heirarchyRoot.Add( k );
+			m_hierarchyRoot.Add( k );
 		}
 	}
 	#endregion

@@ -80,16 +80,16 @@ public class OtterSaysPuzzle : Puzzle
         }
     }
 
-    public void ButtonHit(int m_index)
+    public void ButtonHit(int index)
     {
-        StartCoroutine(_ButtonHit (m_index));
+        StartCoroutine(_ButtonHit (index));
     }
 
-    protected IEnumerator _ButtonHit(int m_index)
+    protected IEnumerator _ButtonHit(int index)
     {
-        if (m_index == m_sequence[m_progress])
+        if (index == m_sequence[m_progress])
         {
-            CorrectEffect(m_index - 1);
+            CorrectEffect(index - 1);
 
             if (m_progress == m_level)
             {

@@ -16,9 +16,9 @@ public class HiddenObjectLabel : MonoBehaviour
 			if ( !m_fadedFontMaterial )
 			{
 				m_fadedFontMaterial = new Material( renderer.material );
-				Color fadValue = m_fadedFontMaterial.color;
-				fadValue.a *= 0.5f;
-				m_fadedFontMaterial.color = fadValue;
+				Color fadedColor = m_fadedFontMaterial.color;
+				fadedColor.a *= 0.5f;
+				m_fadedFontMaterial.color = fadedColor;
 			}
 
 			return m_fadedFontMaterial;
