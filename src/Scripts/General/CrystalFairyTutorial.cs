@@ -52,7 +52,7 @@
 		m_continueIcon.active = false;
 		
 		//Have to make sure it stops casting shadows on thaumometer, start with an ignore raycast layer
-		m_blocker.gameObject.layer = 2;
+		m_blocker.gameObject.layer = Layer.IgnoreRaycast;
 	}
 	
 	protected IEnumerator DisplayTutorial()
@@ -62,11 +62,11 @@
 		yield return new WaitForSeconds(1.0f);
 		
 		//Stop blocking shadows
-		m_blocker.gameObject.layer = 0;
+		m_blocker.gameObject.layer = Layer.Default;
 		
 		Thaumometer.ForceToShow = true;
 		
-		Layer.SetLayerRecursive(gameObject, 0);
+		Layer.SetLayerRecursive(gameObject, Layer.Default);
 		
 		yield return transform.GetComponent<Sprite>().FadeToSpriteUV(m_tutorialUV, 0.5f);
 		yield return new WaitForSeconds(2.0f);

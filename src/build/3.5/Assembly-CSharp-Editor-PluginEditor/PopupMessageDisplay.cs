@@ -49,7 +49,7 @@ public class PopupMessageDisplay : MonoBehaviour
         m_showing = true;
 
         //enable messages
-        Layer.SetLayerRecursive(gameObject, 0);
+        Layer.SetLayerRecursive(gameObject, Layer.Default);
 
         //fade in backdrop
         m_backdropSprite.FadeToSpriteUV(m_backdropSpriteUV, 0.25f);
@@ -96,7 +96,7 @@ public class PopupMessageDisplay : MonoBehaviour
                 m_emitters[i].emit = false;
             }
 
-            Layer.SetLayerRecursive(gameObject, 2);
+            Layer.SetLayerRecursive(gameObject, Layer.IgnoreRaycast);
 
             m_showing = false;
         }
@@ -122,7 +122,7 @@ public class PopupMessageDisplay : MonoBehaviour
             Debug.Log("Multiple instances of PopupMessageDisplay.");
         }
 
-        Layer.SetLayerRecursive(gameObject, 2);
+        Layer.SetLayerRecursive(gameObject, Layer.IgnoreRaycast);
 
         //make sure everything is disabled
         for (int i = 0; i < m_emitters.Length; ++i)

@@ -11,7 +11,7 @@ public class SkippableLockout : MonoBehaviour
     {
         m_instance.m_count++;
 
-        Layer.SetLayerRecursive(m_instance.gameObject, 0);
+        Layer.SetLayerRecursive(m_instance.gameObject, Layer.Default);
 
         if (m_instance.m_count == 1)
         {
@@ -31,7 +31,7 @@ public class SkippableLockout : MonoBehaviour
 
         if (m_instance.m_count == 0)
         {
-            Layer.SetLayerRecursive(m_instance.gameObject, 2);
+            Layer.SetLayerRecursive(m_instance.gameObject, Layer.IgnoreRaycast);
             LastLockoutEndTime = Time.time;
             foreach (ILockoutWatcher watcher in m_watchers)
             {

@@ -29,7 +29,7 @@ public class Zoomup : MonoBehaviour {
         // Put the zoomup in its closed state.
         camera.enabled = false;
         m_frame.enabled = false;
-        m_blocker.layer = 2;
+        m_blocker.layer = Layer.IgnoreRaycast;
         SwitchFromZoomupLayer(m_root);
 
         // HARD: offset by half pixel if rendering direct3D
@@ -59,7 +59,7 @@ public class Zoomup : MonoBehaviour {
             "OnZoomupBeganOpening",
             null,
             SendMessageOptions.DontRequireReceiver);
-        m_blocker.layer = 0;
+        m_blocker.layer = Layer.Default;
         SetBlockerZ(-2000.0f);
         m_frame.enabled = true;
         camera.enabled = true;
@@ -101,8 +101,8 @@ public class Zoomup : MonoBehaviour {
     }
 
     protected void SwitchToZoomupLayer(Transform parent) {
-        if (parent.gameObject.layer == 8 || parent.gameObject.layer == 10) parent.gameObject.layer = 8;
-        else parent.gameObject.layer = 9;
+        if (parent.gameObject.layer == Layer.ZoomupOpen || parent.gameObject.layer == Layer.ZoomupClosed) parent.gameObject.layer = Layer.ZoomupOpen;
+        else parent.gameObject.layer = Layer.ZoomupOpenIgnore;
 
         foreach (Transform t in parent) {
             SwitchToZoomupLayer(t);
@@ -144,7 +144,7 @@ public class Zoomup : MonoBehaviour {
         m_frame.transform.localScale = Vector3.zero;
         m_frame.enabled = false;
         camera.enabled = false;
-        m_blocker.layer = 2;
+        m_blocker.layer = Layer.IgnoreRaycast;
 
         SwitchFromZoomupLayer(m_root);
 
@@ -153,8 +153,8 @@ public class Zoomup : MonoBehaviour {
     }
 
     protected void SwitchFromZoomupLayer(Transform parent) {
-        if (parent.gameObject.layer == 8 || parent.gameObject.layer == 10) parent.gameObject.layer = 10;
-        else parent.gameObject.layer = 11;
+        if (parent.gameObject.layer == Layer.ZoomupOpen || parent.gameObject.layer == Layer.ZoomupClosed) parent.gameObject.layer = Layer.ZoomupClosed;
+        else parent.gameObject.layer = Layer.ZoomupClosedIgnore;
 
         foreach (Transform t in parent) {
             SwitchFromZoomupLayer(t);

@@ -18,10 +18,10 @@ public class AnimalSeqPhase1 : MonoBehaviour
 	{				
 		if (m_openingVO != null)
 		{
-			gameObject.layer = 2;
+			gameObject.layer = Layer.IgnoreRaycast;
 			Subtitles.PlaySubtitle(m_openingVO);
 			yield return new WaitForSeconds(m_openingVO.Duration());
-			gameObject.layer = 0;
+			gameObject.layer = Layer.Default;
 		}
 	}
 	
