@@ -20,7 +20,7 @@ public class ZemBackButton : MonoBehaviour
 			}
 			else
 			{
-				m_labelSprite.SetSpriteUV((SpriteUV)null);
+				m_labelSprite.SetSpriteUV(null);
 			}
 		}
 	}

@@ -588,7 +588,7 @@ public class SystemGUI : MonoBehaviour
 
         if (Event.current.type == EventType.KeyDown)
         {
-            if (Event.current.keyCode == KeyCode.Return || (int)Event.current.keyCode == 271) // includes numpad enter
+            if (Event.current.keyCode == KeyCode.Return || Event.current.keyCode == KeyCode.KeypadEnter) // includes numpad enter
             {
                 Event.current.Use();
                 doFinish = true;
