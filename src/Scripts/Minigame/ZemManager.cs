@@ -412,7 +412,7 @@ public class ZemManager : MonoBehaviour
 		if (!isSuperMatch) {
 			if (bucket == null) {
 				// Find empty buckets
-				Bucket[] emptyBuckets = System.Array.FindAll (buckets, delegate(Bucket cket) { return cket.Gems.Count == 0; });
+				Bucket[] emptyBuckets = System.Array.FindAll (buckets, delegate(Bucket candidate) { return candidate.Gems.Count == 0; });
 				if (emptyBuckets.Length == 0)
 					bucket = buckets[Random.Range(0, buckets.Length)];
 				else

@@ -37,18 +37,18 @@ public class Comet : MonoBehaviour
 	private IEnumerator FlyToTarget()
 	{
 		// Setup stuff. Ugh.
-		Vector3 m_startPos = transform.position;
-		Vector3 m_endPos = Thaumometer.TopOfMainThaumometerJuice(); 
-		Vector3 m_intermediate = new Vector3( Random.Range(-200,200), Random.Range(-200,200), 0f );
-		float m_distance = (m_startPos - m_endPos).magnitude;
-		float m_duration = m_distance / m_attractionRate;
+		Vector3 startPos = transform.position;
+		Vector3 endPos = Thaumometer.TopOfMainThaumometerJuice(); 
+		Vector3 intermediate = new Vector3( Random.Range(-200,200), Random.Range(-200,200), 0f );
+		float distance = (startPos - endPos).magnitude;
+		float duration = distance / m_attractionRate;
 		// Well, here's the actual bit... flying.  Slow, a little spastic, but with an obvious direction.
-    	for( float t = 0f; t < m_duration; t += Time.deltaTime ) 
+    	for( float t = 0f; t < duration; t += Time.deltaTime ) 
 		{
-			float u = t / m_duration;
-			m_endPos = Thaumometer.TopOfMainThaumometerJuice();
-			m_startPos.z = m_endPos.z;
-			transform.position = Vector3.Lerp ( m_startPos, m_endPos, u ) + m_intermediate*( 1 - Mathf.Pow( 2*u - 1, 2 ) );
+			float u = t / duration;
+			endPos = Thaumometer.TopOfMainThaumometerJuice();
+			startPos.z = endPos.z;
+			transform.position = Vector3.Lerp ( startPos, endPos, u ) + intermediate*( 1 - Mathf.Pow( 2*u - 1, 2 ) );
 			yield return 1;
 		}
         particleEmitter.emit = false;

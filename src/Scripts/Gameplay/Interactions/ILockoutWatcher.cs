@@ -5,12 +5,12 @@
 public interface ILockoutWatcher
 {
     /// <summary>
-    /// Called when a lockout has disappeared - should begin input handling again.
+    /// Called when a lockout has appeared - should end input handling.
     /// </summary>
     void OnLockoutEnable();
 
     /// <summary>
-    /// Called when a lockout has appeared - should end input handling.
+    /// Called when a lockout has disappeared - should begin input handling again.
     /// </summary>
     void OnLockoutDisable();
 }
